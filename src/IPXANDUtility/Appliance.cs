@@ -1,0 +1,1353 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Text;
+
+namespace NetworkAPI
+{
+    /// <summary>
+    /// Class that emulates an SELRAFEN appliance, wraps all functionality by subclassing the encoder, layout, source and rtspserver classes
+    /// </summary>
+    public partial class Appliance
+    {
+        /// <summary>
+        /// Class for recording settings
+        /// </summary>
+        public partial class RecordingSettings : IEquatable<RecordingSettings>
+        {
+            public enum RecordingState
+            {
+                Rec_Inactive,
+                Rec_Active
+            }
+
+            public RecordingSettings(RecordingSettings settings)
+            {
+                if (settings != null)
+                {
+                    this.RecordingName = settings.RecordingName;
+                    this.FilePath = settings.FilePath;
+                    this.FileName = settings.FileName;
+                    this.FileSplitLengthTime = settings.FileSplitLengthTime;
+                    this.Username = settings.Username;
+                    this.Password = settings.Password;
+                    this.State = settings.State;
+                    this.EncoderSettings = new EncoderSettings(settings.EncoderSettings);
+                }
+            }
+
+            public string RecordingName { get; set; }
+
+            public string FilePath { get; set; }
+
+            public string FileName { get; set; }
+
+            public int FileSplitLengthTime { get; set; }
+
+            public string Username { get; set; }
+
+            public string Password { get; set; }
+
+            public RecordingState State { get; set; }
+
+            public EncoderSettings EncoderSettings { get; set; }
+
+            public static string ConvertStateToLabelString(RecordingState state)
+            {
+                string stateLabelString = string.Empty;
+
+                switch (state)
+                {
+                    case RecordingState.Rec_Inactive:
+                    case RecordingState.Rec_Active:
+                        stateLabelString = state.ToString().Substring(4);
+                        break;
+
+                    default:
+                        stateLabelString = "Inactive";
+                        break;
+                }
+
+                return stateLabelString;
+            }
+
+            public static RecordingState ConvertLabelStringToState(string labelString)
+            {
+                RecordingState state = RecordingState.Rec_Inactive;
+
+                switch (labelString)
+                {
+                    case "Inactive":
+                    case "Active":
+                        state = EnumTryParse("Rec_" + labelString, RecordingState.Rec_Inactive);
+                        break;
+
+                    default:
+                        state = RecordingState.Rec_Inactive;
+                        break;
+                }
+
+                return state;
+            }
+
+            /// <summary>
+            /// Equals method for comparing objects
+            /// </summary>
+            /// <param name="other">Second object of the same type</param>
+            /// <returns></returns>
+            public bool Equals(RecordingSettings other)
+            {
+                Boolean result;
+
+                result = (this.RecordingName == other.RecordingName) &&
+                       (this.FilePath == other.FilePath) &&
+                       (this.FileName == other.FileName) &&
+                       (this.FileSplitLengthTime == other.FileSplitLengthTime) &&
+                       (this.Username == other.Username) &&
+                       (this.Password == other.Password) &&
+                       this.EncoderSettings.Equals(other.EncoderSettings);
+
+                return result;
+            }
+
+            public bool Equals(RecordingSettings other, bool withStateCompare = false)
+            {
+                Boolean result;
+
+                result = (this.RecordingName == other.RecordingName) &&
+                       (this.FilePath == other.FilePath) &&
+                       (this.FileName == other.FileName) &&
+                       (this.FileSplitLengthTime == other.FileSplitLengthTime) &&
+                       (this.Username == other.Username) &&
+                       (this.Password == other.Password) &&
+                       this.EncoderSettings.Equals(other.EncoderSettings);
+
+                if (withStateCompare)
+                {
+                    result = result && (this.State == other.State);
+                }
+
+                return result;
+            }
+
+            /// <summary>
+            /// Reset settings to original
+            /// </summary>
+            public void Reset()
+            {
+                RecordingName = string.Empty;
+                FilePath = string.Empty;
+                FileName = string.Empty;
+                FileSplitLengthTime = 0;
+                Username = string.Empty;
+                Password = string.Empty;
+
+                State = RecordingState.Rec_Inactive;
+
+                this.EncoderSettings = new EncoderSettings();
+            }
+        }
+
+        /// <summary>
+        /// A class that wraps all functionality of a source.
+        /// </summary>
+        public class Source
+        {
+            private Appliance appliance;
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="Source"/> class.
+            /// </summary>
+            /// <param name="appliance">Parent <see cref="appliance"/>.</param>
+            /// <param name="name">The name of the source.</param>
+            public Source(Appliance appliance, string name)
+            {
+                this.Name = name;
+                this.appliance = appliance;
+            }
+
+            /// <summary>
+            /// Name of the source
+            /// </summary>
+            public string Name { get; private set; }
+
+            /// <summary>
+            /// Returns true if the bit corresponding to the enum value is set.
+            /// </summary>
+            /// <param name="flag">Enumeration value to be checked for setting.</param>
+            /// <param name="enumValue">Enumeration value to check against.</param>
+            /// <returns>Returns true if the bit corresponding to the enum value is set​;​ otherwise, false.</returns>
+            public static bool HasFlag(SourceSettings.DetectionFilterType flag, SourceSettings.DetectionFilterType enumValue)
+            {
+                int flags = (int)(object)flag;
+                int value = (int)(object)enumValue;
+                return ((flags & value) != 0);
+            }
+
+            /// <summary>
+            /// Gets the width and height of a source
+            /// </summary>
+            /// <param name="size">The width and height</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetSize(out Size size)
+            {
+                size = new Size();
+
+                string result = appliance.SendCommand("Source \"" + Name + "\"");
+                CommandStatus status = Appliance.ErrorFromResult(result);
+
+                if (CommandStatus.UnknownError != status)
+                {
+                    return status;
+                }
+
+                string[,] fields = Appliance.GetFields(result);
+
+                bool validSourceResult = false;
+
+                int width = 0;
+                int height = 0;
+                try
+                {
+                    for (int i = 0; i < fields.Length / 2; i++)
+                    {
+                        switch (fields[i, 0])
+                        {
+                            case "Input":
+                            case "EdgeDevice":
+                            case "VLC":
+                            case "Image":
+                                validSourceResult = true;
+                                continue;
+                            case "Width":
+                                width = Convert.ToInt32(fields[i, 1]);
+                                continue;
+                            case "Height":
+                                height = Convert.ToInt32(fields[i, 1]);
+                                continue;
+                            default:
+                                continue;
+                        }
+                    }
+                }
+                catch
+                {
+                    return CommandStatus.InternalError;
+                }
+
+                if (!validSourceResult)
+                {
+                    return CommandStatus.UnknownError;
+                }
+
+                size = new Size(width, height);
+                return CommandStatus.OK;
+            }
+
+            /// <summary>
+            /// Gets the image overlay of a source
+            /// </summary>
+            /// <param name="image">The path of the image on the device</param>
+            /// <param name="location">The x and y coordinates of the image</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetImageOverlay(out string image, out Point location)
+            {
+                BlendingType blendingType;
+                string sourceColorKey, destinationColorKey;
+                int alpha;
+                return GetImageOverlay(out image, out location, out blendingType, out sourceColorKey, out destinationColorKey, out alpha);
+            }
+
+            /// <summary>
+            /// Gets the image overlay of a source
+            /// </summary>
+            /// <param name="image">The path of the image on the device</param>
+            /// <param name="location">The x and y coordinates of the image</param>
+            /// <param name="blendingType"></param>
+            /// <param name="sourceColorKey"></param>
+            /// <param name="destinationColorKey"></param>
+            /// <param name="alpha"></param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetImageOverlay(out string image, out Point location, out BlendingType blendingType, out string sourceColorKey, out string destinationColorKey, out int alpha)
+            {
+                image = string.Empty;
+                location = new Point(0, 0);
+                blendingType = BlendingType.Default;
+                sourceColorKey = "0x00000000";
+                destinationColorKey = "0x00000000";
+                alpha = 255;
+
+                string responce = this.appliance.SendCommand("Source \"" + Name + "\"");
+
+                string overlayImage = Appliance.GetField(responce, "OverlayImage");
+                string[] overlayImageProperties = overlayImage.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+
+                if (overlayImageProperties.Length >= 3)
+                {
+                    location = new System.Drawing.Point(int.Parse(overlayImageProperties[0]), int.Parse(overlayImageProperties[1]));
+                    image = overlayImageProperties[2].Replace("\"", string.Empty);
+                }
+                if (overlayImageProperties.Length >= 6)
+                {
+                    blendingType = EnumTryParse<BlendingType>(overlayImageProperties[3], BlendingType.Default);
+
+                    alpha = Convert.ToInt32(overlayImageProperties[4]);
+                    sourceColorKey = overlayImageProperties[5];
+                    if(overlayImageProperties.Length >= 7)
+                    {
+                        destinationColorKey = overlayImageProperties[6];
+                    }
+                }
+
+                return CommandStatus.OK;
+            }
+
+            /// <summary>
+            /// Set the image overlay of a source.
+            /// </summary>
+            /// <param name="image">The path of the image on the device</param>
+            /// <param name="location">The x and y coordinates of the image</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetSourceImageOverlay(string image, Point location)
+            {
+                return SetSourceImageOverlay(image, location, BlendingType.Default, "0x00000000", "0x00000000", 255);
+            }
+
+            /// <summary>
+            /// Set the image overlay of a source.
+            /// </summary>
+            /// <param name="image">The path of the image on the device</param>
+            /// <param name="location">The x and y coordinates of the image</param>
+            /// <param name="blendingType"></param>
+            /// <param name="sourceColorKey"></param>
+            /// <param name="destinationColorKey"></param>
+            /// <param name="alpha"></param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetSourceImageOverlay(string image, Point location, BlendingType blendingType, string sourceColorKey, string destinationColorKey, int alpha)
+            {
+                var commandBuilder = new StringBuilder("SetSourceImageOverlay \"" + Name + "\" ");
+
+                if (string.Empty == image)
+                {
+                    commandBuilder.Append("0,0 \"\"");
+                }
+                else
+                {
+                    commandBuilder.Append(location.X + "," + location.Y + " \"" + image + "\"");
+                }
+
+                NetworkAPICapabilities capabilities = this.appliance.capabilities;
+
+                if (blendingType != BlendingType.DstColorKey)
+                {
+                    if (CapabilityStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_BlendingType))
+                    {
+                        commandBuilder.Append(" /BT:" + blendingType.ToString());
+
+                        switch (blendingType)
+                        {
+                            case BlendingType.Undefined:
+                            case BlendingType.Default:
+                            case BlendingType.Solid:
+                                break;
+                            case BlendingType.Alpha:
+                                commandBuilder.Append(" /BA:" + alpha.ToString());
+                                break;
+                            case BlendingType.SrcColorKey:
+                                commandBuilder.Append(" /SCK:" + sourceColorKey);
+                                break;
+                            case BlendingType.SrcColorKeyAlpha:
+                                commandBuilder.Append(" /BA:" + alpha.ToString() + " /SCK:" + sourceColorKey);
+                                break;
+                        }
+                    }
+                }
+                else
+                {
+                    if (CapabilityStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_BlendingType_DstColorKey))
+                    {
+                        if (CapabilityStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_DstColorKey))
+                        {
+                            commandBuilder.Append(" /BT:" + blendingType.ToString());
+                            commandBuilder.Append(" /DCK:" + destinationColorKey);
+                        }
+                    }
+                }
+
+                return Appliance.ErrorFromResult(this.appliance.SendCommand(commandBuilder.ToString()));
+            }
+
+            /// <summary>
+            /// Gets a list of all text overlay
+            /// </summary>
+            /// <param name="textOverlays">The text overlay list</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetSourceTextOverlays(out List<TextOverlay> textOverlays)
+            {
+                textOverlays = new List<TextOverlay>();
+
+                string result = appliance.SendCommand("Source \"" + Name + "\"");
+                string[,] fields = Appliance.GetFields(result);
+
+                for (int i = 0; i < fields.Length / 2; i++)
+                {
+                    if (fields[i, 0].ToLower().Equals("overlaytext"))
+                    {
+                        textOverlays.Add(TextOverlay.FromString(fields[i, 1]));
+                    }
+                }
+
+                return CommandStatus.OK;
+            }
+
+            /// <summary>
+            /// Adds a text overlay
+            /// </summary>
+            /// <param name="textOverlay">The text overlay to be added</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus AddSourceTextOverlay(TextOverlay textOverlay)
+            {
+                string command = "AddSourceTextOverlay \"" + Name + "\" " + textOverlay.ToString(appliance);
+                return Appliance.ErrorFromResult(appliance.SendCommand(command));
+            }
+
+            /// <summary>
+            /// Removes all text overlays
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus ClearSourceOverlays()
+            {
+                return Appliance.ErrorFromResult(appliance.SendCommand("ClearSourceOverlay  \"" + Name + "\""));
+            }
+
+            /// <summary>
+            /// Gets the settings of this window
+            /// </summary>
+            /// <param name="settings">The settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetSettings(out SourceSettings settings)
+            {
+                return appliance.GetSettings(Name, out settings);
+            }
+
+            /// <summary>
+            /// Applies source settings   
+            /// </summary>
+            /// <param name="settings">The source settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetSource(SourceSettings settings)
+            {
+                var setSourceBuilder = new StringBuilder();
+                var dynamicSettingsBuilder = new StringBuilder();
+
+                NetworkAPICapabilities capabilities = this.appliance.capabilities;
+                setSourceBuilder.Append($"SetSource \"{Name}\" ");
+                setSourceBuilder.Append($"{settings.Type.ToString()}");
+
+                if ((settings.Type == SourceSettings.SourceType.Application) &&
+                    capabilities.IsSupported(Capability.Source_Application_Command) == CapabilityStatus.OK)
+                {
+                    dynamicSettingsBuilder.Append($" /CMD:\"{settings.Command}\"");
+                }
+
+                if (settings.Type != SourceSettings.SourceType.Application &&
+                    settings.Type != SourceSettings.SourceType.Image &&
+                    settings.Type != SourceSettings.SourceType.HTML)
+                {
+                    if (capabilities.IsSupported_SourceBrightness(settings.Type) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /B:{settings.Brightness}");
+                    }
+
+                    if (capabilities.IsSupported_SourceContrast(settings.Type) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /CO:{settings.Contrast}");
+                    }
+
+                    if (capabilities.IsSupported_SourceHue(settings.Type) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /H:{settings.Hue}");
+                    }
+
+                    if (capabilities.IsSupported_SourceSaturation(settings.Type) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /S:{settings.Saturation}");
+                    }
+                }
+
+                if (capabilities.IsSupported_SourceRotation(settings.Type) == CapabilityStatus.OK)
+                {
+                    dynamicSettingsBuilder.Append($" /R:{settings.Rotation}");
+                }
+
+                if (settings.Type == SourceSettings.SourceType.Input)
+                {
+                    if (capabilities.IsSupported(Capability.Source_Input_ColorDecimation) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /CD:{(settings.ColorDecimation ? "On" : "Off")}");
+                    }
+
+                    if (settings.Filtering != 0 &&
+                        capabilities.IsSupported(Capability.Source_Input_Filtering) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /F:{settings.Filtering}");
+                    }
+
+                    if (capabilities.IsSupported(Capability.Source_Input_DetectionFilters) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /DF:{GetDetectionFilterString(settings.DetectionFilter)}");
+                    }
+
+                    if (capabilities.IsSupported(Capability.Source_Input_InactiveAction) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($"{settings.InactiveStream.GetCommand()}");
+                    }
+                }
+
+                if (capabilities.IsSupported_SourceCropping(settings.Type) == CapabilityStatus.OK)
+                {
+                    dynamicSettingsBuilder.Append($" /CR:{settings.CroppingRectangle.X},");
+                    dynamicSettingsBuilder.Append($"{settings.CroppingRectangle.Y},");
+                    dynamicSettingsBuilder.Append($"{settings.CroppingRectangle.Right},");
+                    dynamicSettingsBuilder.Append($"{settings.CroppingRectangle.Bottom}");
+                }
+
+                if (settings.Type == SourceSettings.SourceType.VLC || 
+                    settings.Type == SourceSettings.SourceType.Image || 
+                    settings.Type == SourceSettings.SourceType.HTML)
+                {
+                    dynamicSettingsBuilder.Append($" /P:\"{settings.Path}\"");
+                }
+
+                if (settings.Type == SourceSettings.SourceType.HTML && 
+                    capabilities.IsSupported(Capability.Source_HTML_RenderSize) == CapabilityStatus.OK && 
+                    capabilities.IsSupported(Capability.Source_HTML_RenderMode) == CapabilityStatus.OK)
+                {
+                    dynamicSettingsBuilder.Append($" /RS:{settings.Width.ToString()},{settings.Height.ToString()}");
+                    dynamicSettingsBuilder.Append($" /TR:{settings.RenderingMode.ToString()}");
+                }
+
+                if (settings.Type == SourceSettings.SourceType.VLC)
+                {
+                    if (capabilities.IsSupported(Capability.Source_VLC_AudioVolume) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /V:{settings.AudioVolume}");
+                    }
+
+                    if (settings.State != SourceSettings.StreamState.Undefined &&
+                        settings.State != SourceSettings.StreamState.Stopped &&
+                        capabilities.IsSupported(Capability.Source_VLC_State) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /M:{settings.State.ToString()}");
+                    }
+                }
+
+                if (settings.Type == SourceSettings.SourceType.Input &&
+                    settings.ConnectionType == SourceSettings.SourceConnectionType.VGA)
+                {
+                    if (capabilities.IsSupported(Capability.Source_Input_PhaseAdjustment) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /PA:{settings.PhaseAdjustment.ToString()}");
+                    }
+
+                    if (capabilities.IsSupported(Capability.Source_Input_CaptureOffsets) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /OFF:{settings.CaptureOffsets.X.ToString()},{settings.CaptureOffsets.Y.ToString()}");
+                    }
+                }
+
+                if (settings.Type == SourceSettings.SourceType.IPSource)
+                {
+                    dynamicSettingsBuilder.Append($" /URL:{settings.URL.ToString()}");
+
+                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecovery) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /AR:{(settings.AutoRecovery ? "Enabled" : "Disabled")}");
+                    }
+
+                    if (capabilities.IsSupported(Capability.Source_IPSource_MultiCast) == CapabilityStatus.OK)
+                    {
+                        dynamicSettingsBuilder.Append($" /MC:{(settings.MultiCast ? "On" : "Off")}");
+                    }
+
+                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecoveryAttempts) == CapabilityStatus.OK && (settings.RecoveryAttempts != 0))
+                    {
+                        dynamicSettingsBuilder.Append($" /ARA:{(settings.RecoveryAttempts == -1 ? "Default" : settings.RecoveryAttempts.ToString())}");
+                    }
+
+                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecoveryDelay) == CapabilityStatus.OK && (settings.AttemptDelay != 0))
+                    {
+                        dynamicSettingsBuilder.Append($" /ARD:{(settings.AttemptDelay == -1 ? "Default" : settings.AttemptDelay.ToString())}");
+                    }
+                }
+
+                if (dynamicSettingsBuilder.ToString().Length > 0)
+                {
+                    setSourceBuilder.Append(dynamicSettingsBuilder.ToString());
+                }
+                else
+                {
+                    return CommandStatus.Unsupported;
+                }
+
+                string result = appliance.SendCommand(setSourceBuilder.ToString());
+                return Appliance.ErrorFromResult(result);
+            }
+
+            /// <summary>
+            /// Changes the name of the source
+            /// </summary>
+            /// <param name="newName">The new name of the source</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Rename(string newName)
+            {
+                string request = "RenameSource \"" + Name + "\" \"" + newName + "\"";
+                CommandStatus status = Appliance.ErrorFromResult(this.appliance.SendCommand(request));
+                return status;
+            }
+
+            /// <summary>
+            /// Gets the (client) data of the source
+            /// </summary>
+            /// <param name="clientName">The name of the client</param>
+            /// <param name="valueName">The name of the value</param>
+            /// <param name="value">The value</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetClientData(string clientName, string valueName, out string value)
+            {
+                value = string.Empty;
+                string commandLine = "GetSourceClientData \"" + Name + "\" \"" + clientName + "\" \"" + valueName + "\"";
+                string response = appliance.SendCommand(commandLine);
+                if (response.StartsWith("\"") && response.EndsWith("\""))
+                {
+                    value = response.Remove(response.Length - 1, 1).Remove(0, 1);
+                    return CommandStatus.OK;
+                }
+                else
+                {
+                    return Appliance.ErrorFromResult(response);
+                }
+            }
+
+            /// <summary>
+            /// Sets the (client) data of the source
+            /// </summary>
+            /// <param name="clientName">The name of the client</param>
+            /// <param name="valueName">The name of the value</param>
+            /// <param name="value">The value</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetClientData(string clientName, string valueName, string value)
+            {
+                string commandLine = "SetSourceClientData \"" + Name + "\" \"" + clientName + "\" \"" + valueName + "\" \"" + value + "\"";
+                return Appliance.ErrorFromResult(appliance.SendCommand(commandLine));
+            }
+
+            private string GetDetectionFilterString(SourceSettings.DetectionFilterType detectionFilterType)
+            {
+                string filterString = string.Empty;
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.COMPOSITE))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.COMPOSITE.ToString() + "+";
+                }
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.COMPONENT_HD))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.COMPONENT_HD.ToString() + "+";
+                }
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.COMPONENT_SD))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.COMPONENT_SD.ToString() + "+";
+                }
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.SVIDEO))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.SVIDEO.ToString() + "+";
+                }
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.VGA))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.VGA.ToString() + "+";
+                }
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.DVI_HDMI))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.DVI_HDMI.ToString() + "+";
+                }
+
+                if (HasFlag(detectionFilterType, SourceSettings.DetectionFilterType.SDI))
+                {
+                    filterString = filterString + SourceSettings.DetectionFilterType.SDI.ToString() + "+";
+                }
+
+                if (string.IsNullOrEmpty(filterString))
+                {
+                    return filterString;
+                }
+
+                filterString = filterString.Substring(0, filterString.Length - 1);
+                return filterString;
+            }
+        }
+
+        /// <summary>
+        /// A class that wraps all functionality of an encoder.
+        /// </summary>
+        public class Encoder
+        {
+            private Appliance appliance;
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="Encoder"/> class.
+            /// </summary>
+            /// <param name="appliance">Parent <see cref="appliance"/>.</param>
+            /// <param name="name">The name of the encoder.</param>
+            public Encoder(Appliance appliance, string name)
+            {
+                this.Name = name;
+                this.appliance = appliance;
+            }
+
+            /// <summary>
+            /// Name of the encoder
+            /// </summary>
+            public string Name { get; private set; }
+
+            /// <summary>
+            /// Gets the settings of this window
+            /// </summary>
+            /// <param name="settings">The settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetSettings(out EncoderSettings settings)
+            {
+                settings = null;
+
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.GetEncoderSettings(Name, out settings);
+            }
+
+            /// <summary>
+            /// Applies encoder settings   
+            /// </summary>
+            /// <param name="settings">The encoder settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetSettings(EncoderSettings settings)
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.SetEncoderSettings(Name, ref settings);
+            }
+
+            /// <summary>
+            /// Changes the name of the encoder
+            /// </summary>
+            /// <param name="newName">The new name of the encoder</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Rename(string newName)
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.RenameEncoder(Name, newName);
+            }
+        }
+
+        /// <summary>
+        /// A class that wraps all functionality of an rtsp server.
+        /// </summary>
+        public class RtspServer
+        {
+            private Appliance appliance;
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="RtspServer"/> class.
+            /// </summary>
+            /// <param name="appliance">Parent <see cref="appliance"/>.</param>
+            /// <param name="name">The name of the rtsp server.</param>
+            public RtspServer(Appliance appliance, string name)
+            {
+                this.Name = name;
+                this.appliance = appliance;
+            }
+
+            /// <summary>
+            /// Name of the rtsp server
+            /// </summary>
+            public string Name { get; private set; }
+
+            /// <summary>
+            /// Changes the name of the RTSP server
+            /// </summary>
+            /// <param name="newName">The new name of the rtsp server</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Rename(string newName)
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.RenameRtspServer(Name, newName);
+            }
+
+            /// <summary>
+            /// Gets the settings of this window
+            /// </summary>
+            /// <param name="settings">The settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetSettings(out RtspServerSettings settings)
+            {
+                settings = null;
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.GetRtspServerSettings(Name, out settings);
+            }
+
+            /// <summary>
+            /// Applies rtsp server settings
+            /// </summary>
+            /// <param name="settings">The rtsp server settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetSettings(RtspServerSettings settings)
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.SetRtspServerSettings(Name, ref settings);
+            }
+
+            /// <summary>
+            /// Starts the RTSP server
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Start()
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.StartRtspServer(Name);
+            }
+
+            /// <summary>
+            /// Stops the RTSP server
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Stop()
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.StopRtspServer(Name);
+            }
+        }
+
+        /// <summary>
+        /// A class that wraps recording on Nx appliance.
+        /// </summary>
+        public class Recording
+        {
+            private Appliance appliance;
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="Recording"/> class.
+            /// </summary>
+            /// <param name="appliance">Parent <see cref="appliance"/>.</param>
+            /// <param name="name">The name of the recording.</param>
+            public Recording(Appliance appliance, string name)
+            {
+                this.Name = name;
+                this.appliance = appliance;
+            }
+
+            /// <summary>
+            /// Name of the recording
+            /// </summary>
+            public string Name { get; private set; }
+
+            /// <summary>
+            /// Changes the name of the recording
+            /// </summary>
+            /// <param name="newName">The new name of the recording</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Rename(string newName)
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.RenameRecording(Name, newName);
+            }
+
+            /// <summary>
+            /// Gets the settings of this recording
+            /// </summary>
+            /// <param name="settings">The settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetSettings(out RecordingSettings settings)
+            {
+                settings = null;
+
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.GetRecordingSettings(Name, out settings);
+            }
+
+            /// <summary>
+            /// Applies recording settings
+            /// </summary>
+            /// <param name="settings">The recording settings</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus SetSettings(RecordingSettings settings)
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.SetRecordingSettings(Name, ref settings);
+            }
+
+            /// <summary>
+            /// Starts the recording
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Start()
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.StartRecording(Name);
+            }
+
+            /// <summary>
+            /// Stops the recording.
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Stop()
+            {
+                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CapabilityStatus.OK)
+                {
+                    return (CommandStatus)capabilityStatus;
+                }
+
+                return appliance.StopRecording(Name);
+            }
+        }
+
+        /// <summary>
+        /// A class that represents a window on an Nx appliance
+        /// </summary>
+        public class StreamingWindow
+        {
+            /// <summary>
+            /// The index of this window
+            /// </summary>
+            public int Index { 
+				get;
+				set;
+			}
+			
+			/// <summary>
+            /// The position of this window
+            /// </summary>
+            public Rectangle Position { 
+				get;
+				set;
+			}
+			
+			/// <summary>
+            /// The streaming region of this window
+            /// </summary>
+            public Rectangle StreamingRegion { 
+				get;
+				set;
+			}
+			
+            /// <summary>
+            /// The source of this window
+            /// </summary>
+            public string Source { 
+				get;
+				set;
+			}
+			
+            /// <summary>
+            /// The z-order
+            /// </summary>
+            public int Z { 
+				get;
+				set;
+			}
+
+			/// <summary>
+            /// Gets the Brightness.
+            /// </summary>
+            /// <value>The Brightness.</value>
+            public int Brightness
+            {
+                get;
+                set;
+            }
+
+            /// <summary>
+            /// Gets the Hue.
+            /// </summary>
+            /// <value>The Hue.</value>
+            public int Hue
+            {
+                get;
+                set;
+            }
+
+            /// <summary>
+            /// Gets the Contrast.
+            /// </summary>
+            /// <value>The Contrast.</value>
+            public int Contrast
+            {
+                get;
+                set;
+            }
+
+            /// <summary>
+            /// Gets the Saturation.
+            /// </summary>
+            /// <value>The Saturation.</value>
+            public int Saturation
+            {
+                get;
+                set;
+            }
+
+			/// <summary>
+			/// Creates a <see cref="StreamingWindow"/> from the result of a commend
+			/// </summary>
+			/// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+			/// <param name="index">Index.</param>
+			/// <param name="result">Result.</param>
+			/// <param name="window">Window.</param>
+			public static CommandStatus FromResult(int index, string result, out StreamingWindow window)
+            {
+                window = new StreamingWindow();
+                window.Index = index;
+
+                string position = Appliance.GetField(result, "Position");
+                string[] positionComponents = position.Split(new char[] { ',' }, StringSplitOptions.None);
+                if (positionComponents.Length == 4)
+                {
+                    try 
+                    {
+                        int x = Convert.ToInt32(positionComponents[0]);
+                        int y = Convert.ToInt32(positionComponents[1]);
+                        int width = Convert.ToInt32(positionComponents[2]) - x;
+                        int height = Convert.ToInt32(positionComponents[3]) - y;
+						window.Position = new Rectangle(x, y, width, height);
+                    }
+                    catch
+                    {
+                        return CommandStatus.InternalError;
+                    }
+                }
+                else
+                {
+                    return CommandStatus.InternalError;
+                }
+
+                window.Source = GetField(result, "Source");
+                if (window.Source == string.Empty)
+                {
+                    Appliance.ErrorFromResult(result);
+                }
+                
+                string z = GetField(result, "Z");
+                if (z == string.Empty)
+                {
+                    window.Z = 0;
+                }
+                else
+                {
+                    window.Z = Convert.ToInt32(z);
+                }
+
+                string streamingRegion = Appliance.GetField(result, "StreamingRegion");
+                string[] regionComponents = streamingRegion.Split(new char[] { ',' }, StringSplitOptions.None);
+                if (regionComponents.Length == 4)
+                {
+                    try
+                    {
+                        int x = Convert.ToInt32(regionComponents[0]);
+                        int y = Convert.ToInt32(regionComponents[1]);
+                        int width = Convert.ToInt32(regionComponents[2]) - x;
+                        int height = Convert.ToInt32(regionComponents[3]) - y;
+                        window.StreamingRegion = new Rectangle(x, y, width, height);
+                    }
+                    catch
+                    {
+                        return CommandStatus.InternalError;
+                    }
+                }
+                else
+                {
+                    window.StreamingRegion = new Rectangle(0, 0, 0, 0);
+                }
+
+                //Some source settings are available at window level
+                if (GetField(result, "Brightness") != String.Empty)
+                {
+					window.Brightness = Convert.ToInt32(GetField(result, "Brightness"));
+					window.Hue = Convert.ToInt32(GetField(result, "Hue"));
+					window.Contrast = Convert.ToInt32(GetField(result, "Contrast"));
+					window.Saturation = Convert.ToInt32(GetField(result, "Saturation"));
+                }
+
+                return CommandStatus.OK;
+            }
+        }
+
+        /// <summary>
+        /// A class that wraps all functionality of a layout on a Nx appliance.
+        /// </summary>
+        public partial class Layout
+        {
+            private Appliance appliance;
+
+            /// <summary>
+            /// Initializes a new instance of the <see cref="Layout"/> class.
+            /// </summary>
+            /// <param name="appliance">Parent <see cref="appliance"/>.</param>
+            /// <param name="name">The name of the layout.</param>
+            public Layout(Appliance appliance, string name)
+            {
+                this.Name = name;
+                this.appliance = appliance;
+            }
+
+            /// <summary>
+            /// Name of the layout
+            /// </summary>
+            public string Name { get; private set; }
+
+            /// <summary>
+            /// Changes the name of the layout
+            /// </summary>
+            /// <param name="newName">The new name of the layout</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Rename(string newName)
+            {
+                CommandStatus result = Appliance.ErrorFromResult(appliance.SendCommand("RenameLayout \"" + Name + "\" \"" + newName + "\""));
+                if (result == CommandStatus.OK)
+                {
+                    Name = newName;
+                }
+
+                return result;
+            }
+
+            /// <summary>
+            /// Copies the layout to a layout with a new name
+            /// </summary>
+            /// <param name="newName">The name of the new layout</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus Copy(string newName)
+            {
+                CommandStatus result = Appliance.ErrorFromResult(appliance.SendCommand("CopyLayout \"" + Name + "\" \"" + newName + "\""));
+                if(result == CommandStatus.OK)
+                {
+                    Name = newName;
+                }
+
+                return result;
+            }
+
+            /// <summary>
+            /// Gets the value from the storage for a given key.
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            /// <param name="clientName">The name of the client.</param>
+            /// <param name="valueName">The name of the value.</param>
+            /// <param name="value">The value of the item of else empty.</param>
+            public CommandStatus GetLayoutClientData(string clientName, string valueName, out string value)
+            {
+                value = string.Empty;
+                string commandLine = "GetLayoutClientData \"" + Name + "\" \"" + clientName + "\" \"" + valueName + "\"";
+
+                string response = appliance.SendCommand(commandLine);
+                if (response.StartsWith("\"") && response.EndsWith("\""))
+                {
+                    value = response.Remove(response.Length - 1, 1).Remove(0, 1);
+                    return CommandStatus.OK;
+                }
+                else
+                {
+                    return Appliance.ErrorFromResult(response);
+                }
+            }
+
+            /// <summary>
+            /// Set the value from the storage for a given key.
+            /// </summary>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            /// <param name="clientName">The name of the client.</param>
+            /// <param name="valueName">The name of the value.</param>
+            /// <param name="value">The value to be stored</param>
+            public CommandStatus SetLayoutClientData(string clientName, string valueName, string value)
+            {
+                string commandLine = "SetLayoutClientData \"" + Name + "\" \"" + clientName + "\" \"" + valueName + "\" \"" + value + "\"";
+                return Appliance.ErrorFromResult(appliance.SendCommand(commandLine));
+            }
+
+            /// <summary>
+            /// Gets the number of windows in this layout
+            /// </summary>
+            /// <param name="numberOfWindows">The number of windows</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetNumberOfWindows(out int numberOfWindows)
+            {
+                numberOfWindows = 0;
+                appliance.CheckConnection();
+
+                string result = appliance.SendCommand("Window \"" + Name + "\"");
+                if (result.StartsWith("0-"))
+                {
+                    try
+                    {
+                        numberOfWindows = Convert.ToInt32(result.Substring(2)) + 1;
+                        return CommandStatus.OK;
+                    }
+                    catch
+                    {
+                        return CommandStatus.InternalError;
+                    }
+                }
+                else
+                {
+                    return Appliance.ErrorFromResult(result);
+                }
+            }
+
+            /// <summary>
+            /// Gets the streaming window of a window of this layout
+            /// </summary>
+            /// <param name="windowIndex">The index of the window</param>
+            /// <param name="window">The window</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            public CommandStatus GetWindow(int windowIndex, out StreamingWindow window)
+            {
+                appliance.CheckConnection();
+                string result = appliance.SendCommand("Window \"" + Name + "\" " + windowIndex.ToString());
+                return StreamingWindow.FromResult(windowIndex, result, out window);
+            }
+
+            /// <summary>
+            /// Gets the position of a window of this layout
+            /// </summary>
+            /// <param name="windowIndex">The index of the window</param>
+            /// <param name="position">The position</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            [System.Obsolete("Method is obsolete, use GetWindow(int windowIndex, out StreamingWindow window.Position instead")]
+            public CommandStatus GetWindowPosition(int windowIndex, out Rectangle position)
+            {
+                return GetWindow(windowIndex, out position, out string source);
+            }
+
+            /// <summary>
+            /// Gets the source of a window of this layout
+            /// </summary>
+            /// <param name="windowIndex">The index of the window</param>
+            /// <param name="source">The source</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            [System.Obsolete("Method is obsolete, use GetWindow(int windowIndex, out StreamingWindow window.Source instead")]
+            public CommandStatus GetWindowSource(int windowIndex, out string source)
+            {
+                return GetWindow(windowIndex, out Rectangle position, out source);
+            }
+
+            /// <summary>
+            /// Gets the source and position of a window of this layout
+            /// </summary>
+            /// <param name="windowIndex">The index of the window</param>
+            /// <param name="position">The position</param>
+            /// <param name="source">The source</param>
+            /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
+            [System.Obsolete("This method is obsolete, use GetWindow(int WindowIndex, out Window window) instead")]
+            public CommandStatus GetWindow(int windowIndex, out Rectangle position, out string source)
+            {
+                position = new Rectangle();
+                source = string.Empty;
+
+                appliance.CheckConnection();
+
+                string result = appliance.SendCommand("Window \"" + Name + "\" " + windowIndex.ToString());
+
+                string response = Appliance.GetField(result, "Position");
+                string[] positionComponents = response.Split(new char[] { ',' }, StringSplitOptions.None);
+                if (positionComponents.Length == 4)
+                {
+                    try
+                    {
+                        int x = Convert.ToInt32(positionComponents[0]);
+                        int y = Convert.ToInt32(positionComponents[1]);
+                        int width = Convert.ToInt32(positionComponents[2]) - x;
+                        int height = Convert.ToInt32(positionComponents[3]) - y;
+                        position = new Rectangle(x, y, width, height);
+                    }
+                    catch
+                    {
+                        return CommandStatus.InternalError;
+                    }
+                }
+                else
+                {
+                    return CommandStatus.InternalError;
+                }
+
+                source = Appliance.GetField(result, "Source");
+                if (source == string.Empty)
+                {
+                    Appliance.ErrorFromResult(result);
+                }
+
+                return CommandStatus.OK;
+            }
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace NetworkAPI
+{
+    public partial class Appliance
+    {
+        public class DateTimeWindow
+        {
+            public string DateFormat { get; set; }
+            public string TimeFormat { get; set; }
+            public OverlayAlignment Alignment { get; set; }
+            public string TextColor { get; set; }
+            public BackgroundMode BackgroundMode { get; set; }
+            public string BackgroundColor { get; set; }
+            public string Font { get; set; }
+            public int FontSize { get; set; }
+
+            public DateTimeWindow()
+            {
+                Initialize();
+            }
+
+            public DateTimeWindow(DateTimeWindow dateTimeWindow)
+            {
+                DateFormat = dateTimeWindow.DateFormat;
+                TimeFormat = dateTimeWindow.TimeFormat;
+                Alignment = dateTimeWindow.Alignment;
+                TextColor = dateTimeWindow.TextColor;
+                BackgroundMode = dateTimeWindow.BackgroundMode;
+                BackgroundColor = dateTimeWindow.BackgroundColor;
+                Font = dateTimeWindow.Font;
+                FontSize = dateTimeWindow.FontSize;
+            }
+
+            /// <summary>
+            /// Returns the parameters of a date/time window as separate strings located in an array.
+            /// </summary>
+            /// <param name="windowString">Date/time window string</param>
+            public static string[] SplitDateTimeWindowParameters(string windowString)
+            {
+                List<string> array = new List<string>();
+
+                    array.AddRange(NetworkAPI.Appliance.SplitParameters(windowString));
+
+                return array.ToArray();
+            }
+
+            public static NetworkAPI.Appliance.DateTimeWindow FromString(string windowString)
+            {
+                string[] parameters = SplitDateTimeWindowParameters(windowString);
+                DateTimeWindow window = new NetworkAPI.Appliance.DateTimeWindow()
+                {
+                    DateFormat = parameters[0],
+                    TimeFormat = parameters[1],
+                    Alignment = EnumTryParse<OverlayAlignment>(parameters[2], OverlayAlignment.TopRight),
+                    TextColor = parameters[3],
+                    BackgroundMode = EnumTryParse<BackgroundMode>(parameters[4], Appliance.BackgroundMode.Opaque),
+                    BackgroundColor = parameters[5],
+                    Font = parameters[6],
+                    FontSize = int.Parse(parameters[7])
+                };
+                return window;
+            }
+
+            public override bool Equals(object obj)
+            {
+                if (obj == null)
+                    return false;
+
+                DateTimeWindow tobj = obj as DateTimeWindow;
+                if (tobj == null)
+                    return false;
+                else
+                {
+                    if (DateFormat.Equals(tobj.DateFormat) == false) return false;
+                    if (TimeFormat.Equals(tobj.TimeFormat) == false) return false;
+                    if (Alignment.Equals(tobj.Alignment) == false) return false;
+                    long lcolor1 = Convert.ToInt32(TextColor, 16);
+                    long lcolor2 = Convert.ToInt32(tobj.TextColor, 16);
+                    if (lcolor1 != lcolor2) return false;
+                    if (BackgroundMode.Equals(tobj.BackgroundMode) == false) return false;
+                    lcolor1 = Convert.ToInt32(BackgroundColor, 16);
+                    lcolor2 = Convert.ToInt32(tobj.BackgroundColor, 16);
+                    if (lcolor1 != lcolor2) return false;
+                    if (Font.Equals(tobj.Font) == false) return false;
+                    if (FontSize.Equals(tobj.FontSize) == false) return false;
+                    return true;
+                }
+            }
+
+            public override int GetHashCode()
+            {
+                return DateFormat.GetHashCode()
+                       ^ TimeFormat.GetHashCode()
+                       ^ Alignment.GetHashCode()
+                       ^ Convert.ToInt32(TextColor, 16).GetHashCode()
+                       ^ BackgroundMode.GetHashCode()
+                       ^ Convert.ToInt32(BackgroundColor, 16).GetHashCode()
+                       ^ Font.GetHashCode()
+                       ^ FontSize.GetHashCode();
+            }
+
+            public override string ToString()
+            {
+                StringBuilder errorString = new StringBuilder();
+                if (!string.IsNullOrEmpty(DateFormat))
+                    errorString.Append(" /Date:\"" + DateFormat + "\"");
+                if (!string.IsNullOrEmpty(TimeFormat))
+                    errorString.Append(" /Time:\"" + TimeFormat + "\"");
+                errorString.Append(" /A:" + Alignment.ToString());
+                errorString.Append(" /C:" + TextColor);
+                errorString.Append(" /BM:" + BackgroundMode.ToString());
+                errorString.Append(" /BC:" + BackgroundColor);
+                errorString.Append(" /F:\"" + Font + "\"");
+                errorString.Append(" /FS:" + FontSize);
+                return errorString.ToString();
+            }
+
+            private void Initialize()
+            {
+                DateFormat = "yyyy-MM-dd";
+                TimeFormat = "HH:mm:ss";
+                Alignment = OverlayAlignment.TopRight;
+                TextColor = "0x00FFFFFF";
+                BackgroundMode = Appliance.BackgroundMode.Opaque;
+                BackgroundColor = "0x00000000";
+                Font = "Arial";
+                FontSize = 24;
+            }
+        }
+    }
+}
