@@ -24,7 +24,7 @@ namespace SELRAFEN_Utility
 			appliance.Address = host;
 			appliance.Port = 23;
 			var connectStatus = appliance.Connect();
-			if (connectStatus != Appliance.CommandStatus.Success)
+			if (connectStatus != Appliance.CommandStatus.OK)
 			{
 				return false;
 			}
@@ -46,7 +46,7 @@ namespace SELRAFEN_Utility
 					false,
 					true
 				);
-				if (connectStatus != Appliance.CommandStatus.Success)
+				if (connectStatus != Appliance.CommandStatus.OK)
 				{
 					return false;
 				}
@@ -93,7 +93,7 @@ namespace SELRAFEN_Utility
 				if (board.IsChanged)
 				{
 					result = appliance.SetSELRAFENBoards(board);
-					if (result != Appliance.CommandStatus.Success)
+					if (result != Appliance.CommandStatus.OK)
 					{
 						return result;
 					}
@@ -132,7 +132,7 @@ namespace SELRAFEN_Utility
 		{
 			var result = appliance.Capabilities.IsSupported(
 				Appliance.Capability.SELRAFENDevice);
-			return result == VerifiedResult.Yes;
+			return result == Appliance.CommandStatus.OK;
 		}
 
 		#endregion

@@ -1,3 +1,4 @@
+using CapabilityStatus = NetworkAPI.Appliance.CommandStatus;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -16,8 +16,6 @@ namespace NetworkAPI
         /// </summary>
         public partial class Layout
         {
-            private Appliance appliance;
-
             ///<summary>
             /// Adds a window to the layout, using the specified bounds and source.
             ///</summary>

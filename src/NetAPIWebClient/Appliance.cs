@@ -588,7 +588,7 @@ namespace NetworkAPI {
       else
         result = SendCommand("Dir \"" + path + "\"");
 
-      if (result.Equals("NoStarted", StringComparison.CurrentCultureIgnoreCase)) {
+      if (result.Equals("NotStarted", StringComparison.CurrentCultureIgnoreCase)) {
         return CommandStatus.NotStarted;
       }
       items = result.Split(new char[] { '\r', '\n', '"' }, StringSplitOptions.RemoveEmptyEntries);
@@ -732,7 +732,7 @@ namespace NetworkAPI {
       if(status!= CommandStatus.OK) return status;
 
       string result = SendCommand("GetDateTime");
-      dateTimeString = this.GetField(result, "SystemTime");
+      dateTimeString = GetField(result, "SystemTime");
       return status;
     }
 
@@ -755,7 +755,7 @@ namespace NetworkAPI {
       try
       {
         string result = SendCommand("GetDateTime");
-        timeZoneString = this.GetField(result, "Time Zone");
+        timeZoneString = GetField(result, "Time Zone");
       }
       catch{
         return CommandStatus.InternalError;

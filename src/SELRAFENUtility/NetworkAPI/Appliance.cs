@@ -402,7 +402,7 @@ namespace NetworkAPI
         /// </summary>
         private string SendCommand(string command)
         {
-            m(this, new EventArgs());
+            EventSendingCommandBegin(this, new EventArgs());
 
             string result;
             try
@@ -437,7 +437,7 @@ namespace NetworkAPI
             }
             finally
             {
-                n(this, new EventArgs());
+                EventSendingCommandEnd(this, new EventArgs());
             }
 
             return result;
@@ -523,17 +523,17 @@ namespace NetworkAPI
 
         private void ReceiveEvent_ReFire(object sender, DataTransmissionEventArgs e)
         {
-            if (p != null)
+            if (EventReceive != null)
             {
-                p(this, e);
+                EventReceive(this, e);
             }
         }
 
         private void SendEvent_ReFire(object sender, DataTransmissionEventArgs e)
         {
-            if (o != null)
+            if (EventSend != null)
             {
-                o(this, e);
+                EventSend(this, e);
             }
         }
 

@@ -981,7 +981,7 @@ namespace NetworkAPI
             }
 
             opts.Append(" /Routing:\"" + RtspServerSettings.ConvertRoutingSchemeToLabelString(settings.RoutingScheme) + "\"");
-            if (settings.RoutingScheme == RtspServerSettings.RoutingSchemeEnum.Multicast)
+            if (settings.RoutingScheme == RtspServerSettings.RtspRoutingScheme.Rtsp_Multicast)
             {
                 if (settings.MulticastAddress != null)
                 {
