@@ -1,0 +1,44 @@
+// Stand-in for the SELRAFEN video controller (see Controller.cs): serves its telnet sessions,
+// and its HTTPS web service when asked, on 127.0.0.1.
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace ApplianceStandIn
+{
+    /// <summary>
+    /// mono ApplianceStandIn.exe [--port N] [--password P] [--without Capability[,Capability]] [--https-port N]
+    /// </summary>
+    public static class Program
+    {
+        /// <summary>
+        /// Starts the stand-in and serves until the process is ended.
+        /// </summary>
+        public static int Main(string[] args)
+        {
+            int port = 23;
+            int httpsPort = 0;
+            string password = null;
+            List<string> without = new List<string>();
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                switch (args[i])
+                {
+                    case "--port": port = int.Parse(args[i + 1]); break;
+                    case "--https-port": httpsPort = int.Parse(args[i + 1]); break;
+                    case "--password": password = args[i + 1]; break;
+                    case "--without": without.AddRange(args[i + 1].Split(',')); break;
+                    default:
+                        Console.Error.WriteLine("usage: ApplianceStandIn.exe [--port N] [--password P] [--without Capability[,Capability]] [--https-port N]");
+                        return 2;
+                }
+            }
+
+            Controller controller = new Controller(without);
+            ApplianceServer server = new ApplianceServer(controller, port, password);
+            Console.WriteLine("SELRAFEN controller stand-in: telnet on 127.0.0.1:" + server.Port);
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+    }
+}
