@@ -37,6 +37,11 @@ namespace ApplianceStandIn
             Controller controller = new Controller(without);
             ApplianceServer server = new ApplianceServer(controller, port, password);
             Console.WriteLine("SELRAFEN controller stand-in: telnet on 127.0.0.1:" + server.Port);
+            if (httpsPort != 0)
+            {
+                HttpsServer https = new HttpsServer(controller, httpsPort);
+                Console.WriteLine("SELRAFEN controller stand-in: HTTPS on 127.0.0.1:" + https.Port);
+            }
             Thread.Sleep(Timeout.Infinite);
             return 0;
         }

@@ -1,4 +1,6 @@
+using ApplianceStandIn;
 using NetworkAPI;
+using System.Linq;
 using Xunit;
 
 namespace SELRAFENUtility.Tests
@@ -54,6 +56,29 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal(Appliance.CommandStatus.OK, appliance.Start());
                 Assert.True(appliance.IsStarted);
                 Assert.Equal(Appliance.CommandStatus.AlreadyStarted, appliance.Start());
+            }
+        }
+    
+        [Fact]
+        public void ConnectOverHttpsAndSetABoard()
+        {
+            using (var standIn = new StandIn())
+            using (var https = new HttpsServer(standIn.Controller, 0))
+            {
+                var appliance = new Appliance("127.0.0.1", https.Port);
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Connect(string.Empty, Appliance.ConnectionType.HTTPs));
+                Assert.True(appliance.IsConnected);
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.SetSELRAFENBoards(new Appliance.SELRAFENInfo
+                {
+                    SerialNumber = "SR2B0107",
+                    IPv4IPAddress = "10.9.8.7",
+                    IPv4SubnetMask = "255.255.255.0",
+                    IPv4Gateway = "10.9.8.1"
+                }));
+
+                Assert.Equal(Appliance.CommandStatus.OK, standIn.Appliance.Connect());
+                standIn.Appliance.GetSELRAFENBoards(out var boards);
+                Assert.Equal("10.9.8.7", boards.Single(b => b.SerialNumber == "SR2B0107").IPv4IPAddress);
             }
         }
     }
