@@ -16,6 +16,7 @@ namespace ApplianceStandIn
         /// </summary>
         public CommandLine(string text)
         {
+            Text = text;
             Arguments = new List<string>();
             Options = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             List<string> quotedWords = new List<string>();
@@ -36,6 +37,9 @@ namespace ApplianceStandIn
                 }
             }
         }
+
+        /// <summary>The whole command line.</summary>
+        public string Text { get; private set; }
 
         /// <summary>The command word.</summary>
         public string Name { get; private set; }

@@ -43,6 +43,10 @@ namespace ApplianceStandIn
             commands["ipxdevice"] = c => string.Join("\r\n", boards.Select(b => b.ToString()));
             commands["SetIPDevice"] = SetIPDevice;
             commands["SELRAFENDevice"] = c => List(boards.Select(b => b.SerialNumber));
+            AddOutputCommands();
+            AddSourceCommands();
+            AddLayoutCommands();
+            AddStreamingCommands();
         }
 
         /// <summary>
@@ -141,12 +145,11 @@ namespace ApplianceStandIn
         }
 
         /// <summary>
-        /// One quoted name a line, or the status when there are none.
+        /// One quoted name a line (nothing when there are none, which the library reads as an empty list).
         /// </summary>
-        private static string List(IEnumerable<string> names, string noneStatus = "NotFound")
+        private static string List(IEnumerable<string> names)
         {
-            string[] lines = names.Select(n => "\"" + n + "\"").ToArray();
-            return lines.Length == 0 ? noneStatus : string.Join("\r\n", lines);
+            return string.Join("\r\n", names.Select(n => "\"" + n + "\""));
         }
 
         private class Board
