@@ -79,7 +79,7 @@ namespace ApplianceStandIn
                 "State", started ? "Started" : "NotStarted",
                 "APILevel", "8",
                 "CurrentLayout", currentLayout,
-                "SystemTime", DateTime.Now.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture),
+                "SystemTime", Now.ToString("dd/MM/yyyy HH:mm", CultureInfo.InvariantCulture),
                 "Scheduler", schedulerStarted ? "Started" : "NotStarted");
         }
 
