@@ -16,6 +16,10 @@ namespace ApplianceStandIn
     /// </summary>
     public partial class Controller
     {
+        private static readonly HashSet<string> StartWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "NoBackground", "WindowsAlwaysOnTop", "NoWindowsFrame", "StaticCapture", "NoLayout"
+        };
         private readonly Dictionary<string, Func<CommandLine, string>> commands =
             new Dictionary<string, Func<CommandLine, string>>(StringComparer.OrdinalIgnoreCase);
         private readonly object stateLock = new object();
@@ -38,7 +42,7 @@ namespace ApplianceStandIn
 
             commands["Status"] = Status;
             commands["Capabilities"] = c => string.Join("\r\n", Enum.GetNames(typeof(Appliance.Capability)).Where(capabilities.Contains));
-            commands["Start"] = c => Toggle(ref started, true, "AlreadyStarted");
+            commands["Start"] = c => c.Arguments.All(StartWords.Contains) ? Toggle(ref started, true, "AlreadyStarted") : "InvalidParameters";
             commands["Stop"] = c => Toggle(ref started, false, "NotStarted");
             commands["ipxdevice"] = c => string.Join("\r\n", boards.Select(b => b.ToString()));
             commands["SetIPDevice"] = SetIPDevice;

@@ -1,6 +1,9 @@
 using ApplianceStandIn;
 using NetworkAPI;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace SELRAFENUtility.Tests
@@ -53,7 +56,7 @@ namespace SELRAFENUtility.Tests
                 Assert.NotEqual(Appliance.CommandStatus.OK, appliance.Capabilities.IsSupported(Appliance.Capability.SELRAFENDevice));
 
                 Assert.False(appliance.IsStarted);
-                Assert.Equal(Appliance.CommandStatus.OK, appliance.Start());
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Start(true, true, true, true, true));
                 Assert.True(appliance.IsStarted);
                 Assert.Equal(Appliance.CommandStatus.AlreadyStarted, appliance.Start());
             }
@@ -79,6 +82,65 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal(Appliance.CommandStatus.OK, standIn.Appliance.Connect());
                 standIn.Appliance.GetSELRAFENBoards(out var boards);
                 Assert.Equal("10.9.8.7", boards.Single(b => b.SerialNumber == "SR2B0107").IPv4IPAddress);
+            }
+        }
+    
+        [Fact]
+        public void EventsFireAroundConnectCommandsAndDisconnect()
+        {
+            using (var standIn = new StandIn())
+            {
+                Appliance appliance = standIn.Appliance;
+                var seen = new List<string>();
+                appliance.Connected += (s, e) => seen.Add("Connected");
+                appliance.SendingCommandBegin += (s, e) => seen.Add("Begin");
+                appliance.SendEvent += (s, e) => seen.Add("Send " + e.Data.Trim());
+                appliance.ReceiveEvent += (s, e) => seen.Add("Receive");
+                appliance.SendingCommandEnd += (s, e) => seen.Add("End");
+                appliance.Disconnected += (s, e) => seen.Add("Disconnected");
+
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Connect());
+                Assert.True(appliance.IsLocal);
+                seen.Clear();
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.GetSELRAFENDevices(out string[] devices));
+                Assert.Equal(new[] { "SR1A0001", "SR1A0002", "SR2B0107" }, devices);
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Disconnect());
+                Assert.False(appliance.IsConnected);
+                Assert.Equal(new[] { "Begin", "Send SELRAFENDevice", "Receive", "End", "Disconnected" }, seen);
+            }
+        }
+
+        [Fact]
+        public void AConnectionAttemptCanBeCanceled()
+        {
+            int port;
+            using (var gone = new StandIn())
+            {
+                port = gone.Server.Port;
+            }
+            var appliance = new Appliance("127.0.0.1", port);
+            Task<Appliance.CommandStatus> attempt = Task.Run(() => appliance.Connect());
+            Thread.Sleep(500);
+            appliance.CancelConnectionAttempt();
+            Assert.Equal(Appliance.CommandStatus.ConnectionCanceled, attempt.Result);
+        }
+
+        [Fact]
+        public void ApiLevelAndItsCapabilities()
+        {
+            using (var standIn = new StandIn())
+            {
+                Appliance appliance = standIn.Appliance;
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Connect());
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.GetAPILevel(out int level));
+                Assert.Equal(8, level);
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.GetAPILevelCapabilities(out List<string> capabilities));
+                Assert.Contains("Window_Caption", capabilities);
+                Assert.DoesNotContain("Recording", capabilities);
+                Assert.False(appliance.IsOpxBoard);
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Capabilities.IsSupported_Base_Scheduler);
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Capabilities.IsSupported_SourceCropping(Appliance.SourceSettings.SourceType.VLC));
+                Assert.Equal(Appliance.CommandStatus.Unsupported, appliance.Capabilities.IsSupported_SourceBrightness(Appliance.SourceSettings.SourceType.Image));
             }
         }
     }
