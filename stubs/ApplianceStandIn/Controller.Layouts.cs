@@ -325,6 +325,10 @@ namespace ApplianceStandIn
                 return List(layouts.Keys);
             }
             Record layout = Find(layouts, command.Argument(0));
+            if (Legacy && command.Option("W") != null)
+            {
+                return "InvalidParameters";
+            }
             if (layout == null || command.Option("W") == null)
             {
                 return Show(layout);

@@ -155,6 +155,10 @@ namespace ApplianceStandIn
 
         private string GetMonitorPosition(CommandLine command)
         {
+            if (Legacy)
+            {
+                return "InvalidCommand";
+            }
             int index = int.Parse(command.Argument(0));
             if (index < 0 || index >= Monitors.Width * Monitors.Height)
             {

@@ -54,6 +54,11 @@ namespace ApplianceStandIn
         }
 
         /// <summary>
+        /// An older controller: it lacks GetMonitorPosition, and Layout takes no /W.
+        /// </summary>
+        public bool Legacy { get; set; }
+
+        /// <summary>
         /// Runs one command line and returns its reply, without the prompt.
         /// </summary>
         public string Execute(string line)

@@ -7,7 +7,7 @@ using System.Threading;
 namespace ApplianceStandIn
 {
     /// <summary>
-    /// mono ApplianceStandIn.exe [--port N] [--password P] [--without Capability[,Capability]] [--https-port N]
+    /// mono ApplianceStandIn.exe [--port N] [--password P] [--without Capability[,Capability]] [--https-port N] [--legacy yes]
     /// </summary>
     public static class Program
     {
@@ -19,6 +19,7 @@ namespace ApplianceStandIn
             int port = 23;
             int httpsPort = 0;
             string password = null;
+            bool legacy = false;
             List<string> without = new List<string>();
             for (int i = 0; i + 1 < args.Length; i += 2)
             {
@@ -28,13 +29,14 @@ namespace ApplianceStandIn
                     case "--https-port": httpsPort = int.Parse(args[i + 1]); break;
                     case "--password": password = args[i + 1]; break;
                     case "--without": without.AddRange(args[i + 1].Split(',')); break;
+                    case "--legacy": legacy = args[i + 1] == "yes"; break;
                     default:
-                        Console.Error.WriteLine("usage: ApplianceStandIn.exe [--port N] [--password P] [--without Capability[,Capability]] [--https-port N]");
+                        Console.Error.WriteLine("usage: ApplianceStandIn.exe [--port N] [--password P] [--without Capability[,Capability]] [--https-port N] [--legacy yes]");
                         return 2;
                 }
             }
 
-            Controller controller = new Controller(without);
+            Controller controller = new Controller(without) { Legacy = legacy };
             ApplianceServer server = new ApplianceServer(controller, port, password);
             Console.WriteLine("SELRAFEN controller stand-in: telnet on 127.0.0.1:" + server.Port);
             if (httpsPort != 0)

@@ -65,6 +65,25 @@ namespace SELRAFENUtility.Tests
         }
 
         [Fact]
+        public void AnOlderControllerTakesTheLegacyPaths()
+        {
+            using (var standIn = StandIn.Started())
+            {
+                Appliance appliance = standIn.Appliance;
+                appliance.CreateLayout("Old");
+                appliance.GetLayout("Old", out Appliance.Layout layout);
+                layout.AddWindow(new Rectangle(0, 0, 640, 360), "Input 1", out _);
+                layout.AddWindow(new Rectangle(640, 0, 640, 360), "Input 2", out _);
+                standIn.Controller.Legacy = true;
+
+                Assert.Equal(Status.OK, appliance.GetMonitorPositions(out List<Rectangle> positions));
+                Assert.Equal(new[] { new Rectangle(0, 0, 1920, 1080), new Rectangle(1920, 0, 1920, 1080) }, positions);
+                Assert.Equal(Status.OK, appliance.GetLayoutAndWindows("Old", out _, out List<Appliance.StreamingWindow> windows));
+                Assert.Equal(new[] { "Input 1", "Input 2" }, windows.ConvertAll(w => w.Source));
+            }
+        }
+
+        [Fact]
         public void SchedulerAndItemsAtControllerLevel()
         {
             using (var standIn = StandIn.Started())
