@@ -71,20 +71,15 @@ namespace ApplianceStandIn
 
         private string SetEncoder(CommandLine command)
         {
-            Record encoder = Find(encoders, command.Argument(0));
-            if (encoder == null)
+            string status;
+            Record changed = Changed(Find(encoders, command.Argument(0)), command, EncoderOptions, out status);
+            if (changed == null)
             {
-                return "NotFound";
+                return status;
             }
-            string source = command.Option("S");
-            if (source != null && Find(sources, source) == null)
+            if (command.Option("S") != null && Find(sources, command.Option("S")) == null)
             {
                 return "InvalidSource";
-            }
-            Record changed = encoder.Copy();
-            if (!changed.Apply(command, EncoderOptions))
-            {
-                return "InvalidParameters";
             }
             if (changed["Region"] != "Default")
             {
@@ -165,6 +160,17 @@ namespace ApplianceStandIn
             return status;
         }
 
+        /// <summary>
+        /// A copy of the record with the command's option words applied; null, with the refusing status,
+        /// when there is no record or an option is not the record's.
+        /// </summary>
+        private static Record Changed(Record record, CommandLine command, IDictionary<string, string> labels, out string status)
+        {
+            status = record == null ? "NotFound" : "InvalidParameters";
+            Record changed = record == null ? null : record.Copy();
+            return changed != null && changed.Apply(command, labels) ? changed : null;
+        }
+
         private static string Run(Record record, bool start)
         {
             if (record == null)
@@ -182,14 +188,11 @@ namespace ApplianceStandIn
         private string SetRtspServer(CommandLine command)
         {
             Record server = Find(rtspServers, command.Argument(0));
-            if (server == null)
+            string status;
+            Record changed = Changed(server, command, RtspServerOptions, out status);
+            if (changed == null)
             {
-                return "NotFound";
-            }
-            Record changed = server.Copy();
-            if (!changed.Apply(command, RtspServerOptions))
-            {
-                return "InvalidParameters";
+                return status;
             }
             if (Find(encoders, changed["EncoderName"]) == null)
             {
@@ -225,15 +228,11 @@ namespace ApplianceStandIn
 
         private string SetRecording(CommandLine command)
         {
-            Record recording = Find(recordings, command.Argument(0));
-            if (recording == null)
+            string status;
+            Record changed = Changed(Find(recordings, command.Argument(0)), command, RecordingOptions, out status);
+            if (changed == null)
             {
-                return "NotFound";
-            }
-            Record changed = recording.Copy();
-            if (!changed.Apply(command, RecordingOptions))
-            {
-                return "InvalidParameters";
+                return status;
             }
             if (Find(encoders, changed["EncoderName"]) == null)
             {

@@ -1,13 +1,11 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
-using System.Threading;
 
 namespace ApplianceStandIn
 {
@@ -16,10 +14,9 @@ namespace ApplianceStandIn
     /// reply body is its transcript, "&lt;command&gt;\r\n&lt;reply&gt;\r\n&gt;". The certificate is self-signed,
     /// made with openssl at start.
     /// </summary>
-    public class HttpsServer : IDisposable
+    public class HttpsServer : LoopbackServer
     {
         private readonly Controller controller;
-        private readonly TcpListener listener;
         private readonly X509Certificate2 certificate;
 
         /// <summary>
@@ -28,90 +25,49 @@ namespace ApplianceStandIn
         /// <param name="controller">The controller state, shared with the telnet sessions</param>
         /// <param name="port">The HTTPS port (0: any free port)</param>
         public HttpsServer(Controller controller, int port)
+            : base(port)
         {
             this.controller = controller;
             certificate = MakeCertificate();
-            listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Start();
-            Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            new Thread(Accept) { IsBackground = true }.Start();
+            Listen();
         }
-
-        /// <summary>The port the web service is served on.</summary>
-        public int Port { get; private set; }
 
         /// <summary>
-        /// Stops listening.
+        /// One request: a POST whose body is the command; the reply body is its transcript.
         /// </summary>
-        public void Dispose()
+        protected override void Serve(TcpClient client)
         {
-            listener.Stop();
-        }
-
-        private void Accept()
-        {
-            try
+            using (SslStream stream = new SslStream(client.GetStream()))
             {
-                while (true)
+                stream.AuthenticateAsServer(certificate, false, SslProtocols.Tls12, false);
+                StreamReader reader = new StreamReader(stream, Encoding.UTF8);
+                int length = 0;
+                string line;
+                while (!string.IsNullOrEmpty(line = reader.ReadLine()))
                 {
-                    TcpClient client = listener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                    if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                    {
+                        length = int.Parse(line.Substring("Content-Length:".Length).Trim());
+                    }
                 }
-            }
-            catch (SocketException)
-            {
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-        }
-
-        private void Serve(TcpClient client)
-        {
-            try
-            {
-                using (SslStream stream = new SslStream(client.GetStream()))
+                char[] body = new char[length];
+                int read = 0;
+                while (read < length)
                 {
-                    stream.AuthenticateAsServer(certificate, false, SslProtocols.Tls12, false);
-                    StreamReader reader = new StreamReader(stream, Encoding.UTF8);
-                    int length = 0;
-                    string line;
-                    while (!string.IsNullOrEmpty(line = reader.ReadLine()))
+                    int count = reader.Read(body, read, length - read);
+                    if (count == 0)
                     {
-                        if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
-                        {
-                            length = int.Parse(line.Substring("Content-Length:".Length).Trim());
-                        }
+                        break;
                     }
-                    char[] body = new char[length];
-                    int read = 0;
-                    while (read < length)
-                    {
-                        int count = reader.Read(body, read, length - read);
-                        if (count == 0)
-                        {
-                            break;
-                        }
-                        read += count;
-                    }
-                    string command = new string(body, 0, read).Trim();
-                    byte[] reply = Encoding.UTF8.GetBytes(command + "\r\n" + controller.Execute(command) + "\r\n>");
-                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
-                        + reply.Length + "\r\nConnection: close\r\n\r\n");
-                    stream.Write(head, 0, head.Length);
-                    stream.Write(reply, 0, reply.Length);
-                    stream.Flush();
+                    read += count;
                 }
-            }
-            catch (IOException)
-            {
-            }
-            catch (AuthenticationException)
-            {
-            }
-            finally
-            {
-                client.Close();
+                string command = new string(body, 0, read).Trim();
+                byte[] reply = Encoding.UTF8.GetBytes(command + "\r\n" + controller.Execute(command) + "\r\n>");
+                byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: "
+                    + reply.Length + "\r\nConnection: close\r\n\r\n");
+                stream.Write(head, 0, head.Length);
+                stream.Write(reply, 0, reply.Length);
+                stream.Flush();
             }
         }
 
