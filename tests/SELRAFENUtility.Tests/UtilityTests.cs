@@ -55,15 +55,23 @@ namespace SELRAFENUtility.Tests
         public void HostManagerRemembersHostsOnceAndClearsThem()
         {
             var hosts = new HostManager();
-            hosts.ClearHosts();
-            Assert.True(hosts.AddHost("Controller-A"));
-            Assert.False(hosts.AddHost("controller-a"));
-            Assert.True(hosts.AddHost("10.0.0.5"));
-            Assert.Equal(new[] { "Controller-A", "10.0.0.5" }, new HostManager().Hosts);
+            var remembered = hosts.Hosts.ToList();
+            try
+            {
+                hosts.ClearHosts();
+                Assert.True(hosts.AddHost("Controller-A"));
+                Assert.False(hosts.AddHost("controller-a"));
+                Assert.True(hosts.AddHost("10.0.0.5"));
+                Assert.Equal(new[] { "Controller-A", "10.0.0.5" }, new HostManager().Hosts);
 
-            hosts.ClearHosts();
-            Assert.Empty(hosts.Hosts);
-            Assert.Empty(new HostManager().Hosts);
+                hosts.ClearHosts();
+                Assert.Empty(hosts.Hosts);
+                Assert.Empty(new HostManager().Hosts);
+            }
+            finally
+            {
+                remembered.ForEach(h => hosts.AddHost(h));
+            }
         }
     }
 }
