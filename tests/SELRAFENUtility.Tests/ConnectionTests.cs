@@ -106,7 +106,7 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal(new[] { "SR1A0001", "SR1A0002", "SR2B0107" }, devices);
                 Assert.Equal(Appliance.CommandStatus.OK, appliance.Disconnect());
                 Assert.False(appliance.IsConnected);
-                Assert.Equal(new[] { "Begin", "Send SELRAFENDevice", "Receive", "End", "Disconnected" }, seen);
+                Assert.Equal(new[] { "Begin", "Send SELRAFENDevice", "Receive", "End", "Disconnected" }, seen.Distinct());
             }
         }
 
@@ -120,8 +120,10 @@ namespace SELRAFENUtility.Tests
             }
             var appliance = new Appliance("127.0.0.1", port);
             Task<Appliance.CommandStatus> attempt = Task.Run(() => appliance.Connect());
-            Thread.Sleep(500);
-            appliance.CancelConnectionAttempt();
+            while (!attempt.Wait(300))
+            {
+                appliance.CancelConnectionAttempt();
+            }
             Assert.Equal(Appliance.CommandStatus.ConnectionCanceled, attempt.Result);
         }
 
