@@ -58,7 +58,7 @@ namespace ApplianceStandIn
             commands["ShowLayoutDateTime"] = c => SetField(Find(layouts, c.Argument(0)), "DateTime Window", "\"" + c.Option("Date") + "\",\""
                 + c.Option("Time") + "\"," + c.Option("A") + "," + c.Option("C") + "," + c.Option("BM") + "," + c.Option("BC")
                 + ",\"" + c.Option("F") + "\"," + int.Parse(c.Option("FS")));
-            commands["HideLayoutDateTime"] = c => Find(layouts, c.Argument(0)) == null ? "NotFound" : SetField(Find(layouts, c.Argument(0)), "DateTime Window", null);
+            commands["HideLayoutDateTime"] = c => SetField(Find(layouts, c.Argument(0)), "DateTime Window", null);
             commands["GetLayoutClientData"] = c => GetClientData(Find(layouts, c.Argument(0)), c.Argument(1), c.Argument(2));
             commands["SetLayoutClientData"] = c => SetClientData(Find(layouts, c.Argument(0)), c.Argument(1), c.Argument(2), c.Argument(3));
 
