@@ -33,7 +33,7 @@ namespace ApplianceStandIn
             commands["Source"] = c => c.Argument(0) == null ? List(sources.Keys) : Show(Find(sources, c.Argument(0)));
             commands["CreateSource"] = c => Create(sources, c.Argument(0), NewSource(c.Argument(1)));
             commands["DeleteSource"] = c => sources.Remove(c.Argument(0)) ? "OK" : "NotFound";
-            commands["RenameSource"] = RenameSource;
+            commands["RenameSource"] = c => Rename(sources, c, layouts.Values.SelectMany(l => l.Windows).Concat(encoders.Values), "Source");
             commands["SetSource"] = SetSource;
             commands["SetSourceImageOverlay"] = c => SetImageOverlay(Find(sources, c.Argument(0)), c, 1);
             commands["AddSourceTextOverlay"] = c => AddTextOverlay(Find(sources, c.Argument(0)), c, 1);
@@ -204,41 +204,51 @@ namespace ApplianceStandIn
             return record;
         }
 
-        private string RenameSource(CommandLine command)
+        /// <summary>
+        /// Renames an object and points the records that name it in the given field at the new name.
+        /// </summary>
+        private static string Rename(Dictionary<string, Record> table, CommandLine command, IEnumerable<Record> users, string reference)
         {
-            string status = Rename(sources, command.Argument(0), command.Argument(1));
+            string status = Rename(table, command.Argument(0), command.Argument(1));
             if (status == "OK")
             {
-                foreach (Record user in layouts.Values.SelectMany(l => l.Windows).Concat(encoders.Values)
-                    .Where(r => command.Argument(0).Equals(r["Source"], StringComparison.OrdinalIgnoreCase)))
+                foreach (Record user in users.Where(r => command.Argument(0).Equals(r[reference], StringComparison.OrdinalIgnoreCase)))
                 {
-                    user["Source"] = command.Argument(1);
+                    user[reference] = command.Argument(1);
                 }
             }
             return status;
         }
 
+        /// <summary>
+        /// A copy of the record with the command's option words applied; null, with the refusing status,
+        /// when there is no record or an option is not the record's.
+        /// </summary>
+        private static Record Changed(Record record, CommandLine command, IDictionary<string, string> labels, out string status)
+        {
+            status = record == null ? "NotFound" : "InvalidParameters";
+            Record changed = record == null ? null : record.Copy();
+            return changed != null && changed.Apply(command, labels) ? changed : null;
+        }
+
         private string SetSource(CommandLine command)
         {
             Record source = Find(sources, command.Argument(0));
-            if (source == null)
-            {
-                return "NotFound";
-            }
-            if (!source[""].Equals(command.Argument(1), StringComparison.OrdinalIgnoreCase))
+            if (source != null && !source[""].Equals(command.Argument(1), StringComparison.OrdinalIgnoreCase))
             {
                 return "InvalidParameters";
             }
             string renderSize = command.Option("RS");
             command.Options.Remove("RS");
+            string status;
+            Record changed = Changed(source, command, SourceOptions, out status);
+            if (changed == null)
+            {
+                return status;
+            }
             foreach (string number in new[] { "B", "CO", "H", "S", "R", "V", "PA" }.Where(o => command.Option(o) != null))
             {
                 int.Parse(command.Option(number));
-            }
-            Record changed = source.Copy();
-            if (!changed.Apply(command, SourceOptions))
-            {
-                return "InvalidParameters";
             }
             if (renderSize != null)
             {
@@ -420,10 +430,11 @@ namespace ApplianceStandIn
                 blending[i] = command.Option(BlendingOptions[i]) ?? blending[i];
                 command.Options.Remove(BlendingOptions[i]);
             }
-            Record changed = window.Copy();
-            if (!changed.Apply(command, WindowOptions))
+            string status;
+            Record changed = Changed(window, command, WindowOptions, out status);
+            if (changed == null)
             {
-                return "InvalidParameters";
+                return status;
             }
             changed["Position"] = Rectangle(changed["Position"]);
             changed["StreamingRegion"] = Rectangle(changed["StreamingRegion"], true);

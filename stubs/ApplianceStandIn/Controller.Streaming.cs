@@ -26,13 +26,13 @@ namespace ApplianceStandIn
         private readonly Dictionary<string, Record> recordings = new Dictionary<string, Record>(StringComparer.OrdinalIgnoreCase);
 
         /// <summary>The controller's own address, which its RTSP URLs name.</summary>
-        public string Address = "127.0.0.1";
+        private const string Address = "127.0.0.1";
 
         private void AddStreamingCommands()
         {
             commands["Encoder"] = c => c.Argument(0) == null ? List(encoders.Keys) : ShowEncoder(Find(encoders, c.Argument(0)));
             commands["CreateEncoder"] = CreateEncoder;
-            commands["RenameEncoder"] = c => RenameStreaming(encoders, c, "EncoderName");
+            commands["RenameEncoder"] = c => Rename(encoders, c, rtspServers.Values.Concat(recordings.Values), "EncoderName");
             commands["DeleteEncoder"] = c => encoders.Remove(c.Argument(0)) ? "OK" : "NotFound";
             commands["SetEncoder"] = SetEncoder;
 
@@ -130,10 +130,7 @@ namespace ApplianceStandIn
             }
             string state = record["Running"] != null ? "Active" : "Inactive";
             shown[rtsp ? "RTSPState" : "RecordingState"] = state;
-            string encoderName = shown["EncoderName"];
-            shown["EncoderName"] = null;
-            shown["EncoderName"] = encoderName;
-            return shown + "\r\n" + ShowEncoder(Find(encoders, encoderName));
+            return shown + "\r\n" + ShowEncoder(Find(encoders, record["EncoderName"]));
         }
 
         private string CreateStreaming(Dictionary<string, Record> table, CommandLine command, Record record)
@@ -144,31 +141,6 @@ namespace ApplianceStandIn
             }
             record["EncoderName"] = command.Argument(1);
             return Create(table, command.Argument(0), record);
-        }
-
-        private string RenameStreaming(Dictionary<string, Record> table, CommandLine command, string reference)
-        {
-            string status = Rename(table, command.Argument(0), command.Argument(1));
-            if (status == "OK")
-            {
-                foreach (Record user in rtspServers.Values.Concat(recordings.Values)
-                    .Where(r => command.Argument(0).Equals(r[reference], StringComparison.OrdinalIgnoreCase)))
-                {
-                    user[reference] = command.Argument(1);
-                }
-            }
-            return status;
-        }
-
-        /// <summary>
-        /// A copy of the record with the command's option words applied; null, with the refusing status,
-        /// when there is no record or an option is not the record's.
-        /// </summary>
-        private static Record Changed(Record record, CommandLine command, IDictionary<string, string> labels, out string status)
-        {
-            status = record == null ? "NotFound" : "InvalidParameters";
-            Record changed = record == null ? null : record.Copy();
-            return changed != null && changed.Apply(command, labels) ? changed : null;
         }
 
         private static string Run(Record record, bool start)
