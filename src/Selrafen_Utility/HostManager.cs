@@ -72,7 +72,7 @@ namespace SELRAFEN_Utility
             if (File.Exists(Destination))
             {
                 XmlSerializer serializer = new XmlSerializer(typeof(List<string>));
-                using (FileStream fs = new FileStream(Destination, FileMode.Open))
+                using (FileStream fs = new FileStream(Destination, FileMode.Open, FileAccess.Read))
                 {
                     hosts = (List<string>)serializer.Deserialize(fs);
                 }

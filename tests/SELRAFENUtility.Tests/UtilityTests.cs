@@ -1,5 +1,7 @@
 using NetworkAPI;
 using SELRAFEN_Utility;
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -62,7 +64,12 @@ namespace SELRAFENUtility.Tests
                 Assert.True(hosts.AddHost("Controller-A"));
                 Assert.False(hosts.AddHost("controller-a"));
                 Assert.True(hosts.AddHost("10.0.0.5"));
-                Assert.Equal(new[] { "Controller-A", "10.0.0.5" }, new HostManager().Hosts);
+                // The hosts are read without asking for write access: here another reader lets the file only be read.
+                string file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SELRAFENUtility", "HostInformation.xml");
+                using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    Assert.Equal(new[] { "Controller-A", "10.0.0.5" }, new HostManager().Hosts);
+                }
 
                 hosts.ClearHosts();
                 Assert.Empty(hosts.Hosts);
