@@ -236,6 +236,13 @@ namespace NetworkAPI
 					// read next bytes from stream
 					var intChar = networkStream.ReadByte();
 
+					// the server closed the connection: report it, there is nothing more to read
+					if (intChar == -1)
+					{
+						DisconnectedHandler?.Invoke(this, new System.EventArgs());
+						return;
+					}
+
 					// if value is IAC value begin control process
 					if ((int)ControlCodes.IAC == intChar)
 					{

@@ -280,6 +280,10 @@ namespace NetworkAPI
                 alpha = 255;
 
                 string responce = this.appliance.SendCommand("Source \"" + Name + "\"");
+                if (Appliance.ErrorFromResult(responce) != CommandStatus.UnknownError)
+                {
+                    return Appliance.ErrorFromResult(responce);
+                }
 
                 string overlayImage = Appliance.GetField(responce, "OverlayImage");
                 string[] overlayImageProperties = overlayImage.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
@@ -389,6 +393,10 @@ namespace NetworkAPI
                 textOverlays = new List<TextOverlay>();
 
                 string result = appliance.SendCommand("Source \"" + Name + "\"");
+                if (Appliance.ErrorFromResult(result) != CommandStatus.UnknownError)
+                {
+                    return Appliance.ErrorFromResult(result);
+                }
                 string[,] fields = Appliance.GetFields(result);
 
                 for (int i = 0; i < fields.Length / 2; i++)
@@ -1191,10 +1199,6 @@ namespace NetworkAPI
             public CommandStatus Copy(string newName)
             {
                 CommandStatus result = Appliance.ErrorFromResult(appliance.SendCommand("CopyLayout \"" + Name + "\" \"" + newName + "\""));
-                if(result == CommandStatus.OK)
-                {
-                    Name = newName;
-                }
 
                 return result;
             }

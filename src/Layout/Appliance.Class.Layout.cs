@@ -209,6 +209,11 @@ namespace NetworkAPI
             public CommandStatus GetLayoutImages(out string[] images)
             {
                 string result = appliance.SendCommand("Image");
+                images = null;
+                if (ErrorFromResult(result) != CommandStatus.UnknownError)
+                {
+                    return ErrorFromResult(result);
+                }
                 images = result.Split(new char[] { '\r', '\n', '"' },
                     StringSplitOptions.RemoveEmptyEntries);
                 return CommandStatus.OK;

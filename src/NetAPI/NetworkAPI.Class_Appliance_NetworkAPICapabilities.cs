@@ -165,7 +165,7 @@ namespace NetworkAPI
                 if (applianceConnected == false)
                     return CommandStatus.UnableToConnect;
 
-                if ((Supported) && (capabilities.Exists(s => s.Equals(targetCapability.ToString(), System.StringComparison.InvariantCultureIgnoreCase))))
+                if (capabilities.Exists(s => s.Equals(targetCapability.ToString(), System.StringComparison.InvariantCultureIgnoreCase)))
                 {
                     return CommandStatus.OK;
                 }

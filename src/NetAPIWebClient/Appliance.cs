@@ -206,7 +206,7 @@ namespace NetworkAPI {
     }
 
     public CommandStatus SetRecordingSettings (string recordingName, ref RecordingSettings settings) {
-      CommandStatus status = capabilities.IsSupported (Capability.RTSPServer);
+      CommandStatus status = capabilities.IsSupported (Capability.Recording);
       if (status != CommandStatus.OK) return status;
       status = CommandStatus.Unsupported;
 
@@ -322,6 +322,9 @@ namespace NetworkAPI {
       string result = SendCommand("Status");
 
       layoutName = GetField(result, "CurrentLayout");
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        return ErrorFromResult(result);
+      }
       return CommandStatus.OK;
     }
 
@@ -369,6 +372,10 @@ namespace NetworkAPI {
       string command = "ipxdevice /all";
 
       string result = SendCommand(command);
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        ipinfo = selrafenBoards.ToArray ();
+        return ErrorFromResult(result);
+      }
 
       string[] boardSep = {"HostBoardS/N:"};
       string[] boardResults = result.Split (boardSep, StringSplitOptions.RemoveEmptyEntries);
@@ -501,6 +508,9 @@ namespace NetworkAPI {
       level = 1;
       string command = "Status";
       string result = SendCommand(command);
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        return ErrorFromResult(result);
+      }
       string levelString = GetField(result, "APILevel");
       if (levelString != string.Empty)
       {
@@ -526,6 +536,10 @@ namespace NetworkAPI {
     public CommandStatus GetFaceNames (out string[] faceNames) {
       string command = "GetFaceNames";
       string result = SendCommand(command);
+      faceNames = null;
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        return ErrorFromResult(result);
+      }
       faceNames = result.Split(new char[] { '\r', '\n', '"' }, StringSplitOptions.RemoveEmptyEntries);
       return CommandStatus.OK;
     }
@@ -535,6 +549,9 @@ namespace NetworkAPI {
       string command = "Image";
 
       string result = SendCommand(command);
+      if (ErrorFromResult(result) != CommandStatus.UnknownError && ErrorFromResult(result) != CommandStatus.NoImages) {
+        return ErrorFromResult(result);
+      }
       if (!result.Equals("NoImages", StringComparison.CurrentCultureIgnoreCase)) {
           images = result.Split(new char[] { '\r', '\n', '"' }, StringSplitOptions.RemoveEmptyEntries);
       }
@@ -588,8 +605,8 @@ namespace NetworkAPI {
       else
         result = SendCommand("Dir \"" + path + "\"");
 
-      if (result.Equals("NotStarted", StringComparison.CurrentCultureIgnoreCase)) {
-        return CommandStatus.NotStarted;
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        return ErrorFromResult(result);
       }
       items = result.Split(new char[] { '\r', '\n', '"' }, StringSplitOptions.RemoveEmptyEntries);
 
@@ -606,8 +623,8 @@ namespace NetworkAPI {
 
       string result = SendCommand("GetInstalledApps");
 
-      if (result.Equals("NotStarted", StringComparison.CurrentCultureIgnoreCase)) {
-        return CommandStatus.NotStarted;
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        return ErrorFromResult(result);
       }
 
       string[] appArray = result.Split(new char[] { '\r', '\n', '"' }, StringSplitOptions.RemoveEmptyEntries);
@@ -704,6 +721,9 @@ namespace NetworkAPI {
       CommandStatus status = capabilities.IsSupported_Base_Scheduler;
       if (status != CommandStatus.OK) return status;
       result = SendCommand ("GetScheduleItems");
+      if (ErrorFromResult (result) != CommandStatus.UnknownError) {
+        return ErrorFromResult (result);
+      }
       return CommandStatus.OK;
     }
 
@@ -732,6 +752,9 @@ namespace NetworkAPI {
       if(status!= CommandStatus.OK) return status;
 
       string result = SendCommand("GetDateTime");
+      if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+        return ErrorFromResult(result);
+      }
       dateTimeString = GetField(result, "SystemTime");
       return status;
     }
@@ -755,6 +778,9 @@ namespace NetworkAPI {
       try
       {
         string result = SendCommand("GetDateTime");
+        if (ErrorFromResult(result) != CommandStatus.UnknownError) {
+          return ErrorFromResult(result);
+        }
         timeZoneString = GetField(result, "Time Zone");
       }
       catch{

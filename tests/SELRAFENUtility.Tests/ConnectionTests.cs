@@ -1,7 +1,10 @@
 using ApplianceStandIn;
 using NetworkAPI;
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -68,8 +71,10 @@ namespace SELRAFENUtility.Tests
             using (var standIn = new StandIn())
             using (var https = new HttpsServer(standIn.Controller, 0))
             {
-                var appliance = new Appliance("127.0.0.1", https.Port);
-                Assert.Equal(Appliance.CommandStatus.OK, appliance.Connect(string.Empty, Appliance.ConnectionType.HTTPs));
+                var appliance = new Appliance("127.0.0.1", https.Port, Appliance.ConnectionType.HTTPs);
+                Task<Appliance.CommandStatus> connect = Task.Run(() => appliance.Connect(string.Empty));
+                Assert.True(connect.Wait(15000), "Connect did not take the appliance's connection type");
+                Assert.Equal(Appliance.CommandStatus.OK, connect.Result);
                 Assert.True(appliance.IsConnected);
                 Assert.Equal(Appliance.CommandStatus.OK, appliance.SetSELRAFENBoards(new Appliance.SELRAFENInfo
                 {
@@ -144,6 +149,43 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal(Appliance.CommandStatus.OK, appliance.Capabilities.IsSupported_SourceCropping(Appliance.SourceSettings.SourceType.VLC));
                 Assert.Equal(Appliance.CommandStatus.Unsupported, appliance.Capabilities.IsSupported_SourceBrightness(Appliance.SourceSettings.SourceType.Image));
             }
+
+            // A controller that reports no capabilities: those of its API level are taken.
+            using (var silent = new StandIn(0, null, Enum.GetNames(typeof(Appliance.Capability))))
+            {
+                Assert.Equal(Appliance.CommandStatus.OK, silent.Appliance.Connect());
+                Assert.False(silent.Appliance.Capabilities.Supported);
+                Assert.Equal(Appliance.CommandStatus.OK, silent.Appliance.Capabilities.IsSupported(Appliance.Capability.Output));
+                Assert.Equal(Appliance.CommandStatus.Unsupported, silent.Appliance.Capabilities.IsSupported(Appliance.Capability.Recording));
+            }
+        }
+
+        [Fact]
+        public void AControllerThatHangsUpIsUnableToConnect()
+        {
+            using (var standIn = new StandIn())
+            {
+                Assert.Equal(Appliance.CommandStatus.OK, standIn.Appliance.Connect());
+                standIn.Server.Dispose();
+                Assert.Equal(Appliance.CommandStatus.UnableToConnect, standIn.Appliance.GetSELRAFENBoards(out var boards));
+                Assert.Empty(boards);
+            }
+
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var client = new TelnetClient();
+            var established = new ManualResetEventSlim();
+            bool disconnected = false;
+            client.NewConnectionEstablished += (s, e) => established.Set();
+            client.Disconnected += (s, e) => disconnected = true;
+            client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            using (listener.AcceptTcpClient())
+            {
+                Assert.True(established.Wait(5000));
+            }
+            listener.Stop();
+            Assert.Equal(string.Empty, client.Receive());
+            Assert.True(disconnected);
         }
     }
 }

@@ -40,14 +40,18 @@ namespace SELRAFENUtility.Tests
                 inputSettings.InactiveStream.Type = Appliance.SourceSettings.InactiveStreamAction.ActionType.ColorFill;
                 inputSettings.InactiveStream.Trigger = Appliance.SourceSettings.InactiveStreamAction.ActionTrigger.Inactivity;
                 inputSettings.InactiveStream.ColorFill = "0x000000FF";
+                inputSettings.ConnectionType = Appliance.SourceSettings.SourceConnectionType.VGA;
+                inputSettings.PhaseAdjustment = 5;
                 Assert.Equal(Status.OK, input.SetSource(inputSettings));
                 input.GetSettings(out read);
                 Assert.True(inputSettings.InactiveStream.Equals(read.InactiveStream));
+                Assert.Equal(5, new Appliance.SourceSettings(read).PhaseAdjustment);
 
                 Assert.Equal(Status.OK, clip.Rename("Clip 2"));
                 Assert.Equal(Status.NotFound, appliance.GetSource("Clip", out _));
                 Assert.Equal(Status.OK, appliance.DeleteSource("Clip 2"));
                 Assert.Equal(Status.NotFound, appliance.DeleteSource("Clip 2"));
+                Assert.Equal(Status.NotFound, clip.GetSettings(out _));
             }
         }
 
@@ -129,6 +133,7 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal(Status.OK, layout.Rename("Morning"));
                 Assert.Equal("Morning", layout.Name);
                 Assert.Equal(Status.OK, layout.Copy("Evening"));
+                Assert.Equal("Morning", layout.Name);
                 Assert.Equal(Status.AlreadyExist, layout.Copy("Morning"));
                 Assert.Equal(Status.OK, appliance.GetLayouts(out string[] names));
                 Assert.Equal(new[] { "Morning", "Evening" }, names);

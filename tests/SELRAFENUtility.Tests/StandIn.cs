@@ -27,11 +27,11 @@ namespace SELRAFENUtility.Tests
         public Appliance Appliance { get; }
 
         /// <summary>
-        /// A stand-in with its Appliance connected and the controller started.
+        /// A stand-in, without the capabilities left out, with its Appliance connected and the controller started.
         /// </summary>
-        public static StandIn Started()
+        public static StandIn Started(params string[] capabilitiesLeftOut)
         {
-            var standIn = new StandIn();
+            var standIn = new StandIn(0, null, capabilitiesLeftOut);
             Assert.Equal(Appliance.CommandStatus.OK, standIn.Appliance.Connect());
             Assert.Equal(Appliance.CommandStatus.OK, standIn.Appliance.Start());
             return standIn;

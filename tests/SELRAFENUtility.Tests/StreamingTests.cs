@@ -83,7 +83,7 @@ namespace SELRAFENUtility.Tests
         [Fact]
         public void RecordingCreatedStartedAndReadBack()
         {
-            using (var standIn = StandIn.Started())
+            using (var standIn = StandIn.Started("RTSPServer"))
             {
                 Appliance appliance = standIn.Appliance;
                 Assert.Equal(Status.OK, appliance.CreateEncoder("Desk", new Rectangle(0, 0, 1920, 1080)));

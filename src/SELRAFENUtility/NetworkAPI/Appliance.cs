@@ -399,6 +399,7 @@ namespace NetworkAPI
 
         /// <summary>
         /// Sends a command to the appliance and returns its response.
+        /// Answers UnableToConnect if the appliance is not connected, or sending or receiving fails.
         /// </summary>
         private string SendCommand(string command)
         {
@@ -433,7 +434,7 @@ namespace NetworkAPI
             }
             catch
             {
-                result = string.Empty;
+                result = CommandStatus.UnableToConnect.ToString();
             }
             finally
             {
@@ -678,6 +679,7 @@ namespace NetworkAPI
                 this.RenderingMode = settings.RenderingMode;
                 this.DetectionFilter = settings.DetectionFilter;
                 this.InactiveStream = settings.InactiveStream;
+                this.PhaseAdjustment = settings.PhaseAdjustment;
 
                 CaptureOffsets = new Point(settings.CaptureOffsets.X, settings.CaptureOffsets.Y);
 

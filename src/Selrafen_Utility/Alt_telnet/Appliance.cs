@@ -175,7 +175,7 @@ namespace NetworkAPI
                 }
 
                 CommandStatus status = Appliance.ErrorFromResult(result);
-                if (status == CommandStatus.InternalError)  // Driven to a state where the appliance does not recognize commands.
+                if (status == CommandStatus.InternalError || status == CommandStatus.UnableToConnect)  // Driven to a state where the appliance does not recognize commands, or the connection failed.
                 {
                     return false;
                 }
@@ -206,7 +206,7 @@ namespace NetworkAPI
                 }
 
                 CommandStatus status = Appliance.ErrorFromResult(result);
-                if (status == CommandStatus.InternalError)  // Driven to a state where the appliance does not recognize commands.
+                if (status == CommandStatus.InternalError || status == CommandStatus.UnableToConnect)  // Driven to a state where the appliance does not recognize commands, or the connection failed.
                 {
                     return false;
                 }
@@ -353,7 +353,7 @@ namespace NetworkAPI
 
         public CommandStatus Connect(string password)
         {
-            return Connect(password, ConnectionType.Telnet);
+            return Connect(password, this.connectionType);
         }
 
         public CommandStatus Connect(string password, Appliance.ConnectionType type)

@@ -16,6 +16,11 @@ namespace NetworkAPI
         {
             settings = new SourceSettings();
             string result = this.SendCommand("Source \"" + source + "\"");
+            CommandStatus status = ErrorFromResult(result);
+            if (status != CommandStatus.UnknownError)
+            {
+                return status;
+            }
             string[,] fields = GetFields(result);
             for (int i = 0; i < fields.Length / 2; i++)
             {
