@@ -1,4 +1,3 @@
-using CapabilityStatus = NetworkAPI.Appliance.CommandStatus;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -181,8 +180,8 @@ namespace NetworkAPI
             /// <returns>Returns true if the bit corresponding to the enum value is set​;​ otherwise, false.</returns>
             public static bool HasFlag(SourceSettings.DetectionFilterType flag, SourceSettings.DetectionFilterType enumValue)
             {
-                int flags = (int)(object)flag;
-                int value = (int)(object)enumValue;
+                int flags = (int)flag;
+                int value = (int)enumValue;
                 return ((flags & value) != 0);
             }
 
@@ -346,7 +345,7 @@ namespace NetworkAPI
 
                 if (blendingType != BlendingType.DstColorKey)
                 {
-                    if (CapabilityStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_BlendingType))
+                    if (CommandStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_BlendingType))
                     {
                         commandBuilder.Append(" /BT:" + blendingType.ToString());
 
@@ -370,9 +369,9 @@ namespace NetworkAPI
                 }
                 else
                 {
-                    if (CapabilityStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_BlendingType_DstColorKey))
+                    if (CommandStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_BlendingType_DstColorKey))
                     {
-                        if (CapabilityStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_DstColorKey))
+                        if (CommandStatus.OK == capabilities.IsSupported(Capability.Source_ImageOverlay_DstColorKey))
                         {
                             commandBuilder.Append(" /BT:" + blendingType.ToString());
                             commandBuilder.Append(" /DCK:" + destinationColorKey);
@@ -455,7 +454,7 @@ namespace NetworkAPI
                 setSourceBuilder.Append($"{settings.Type.ToString()}");
 
                 if ((settings.Type == SourceSettings.SourceType.Application) &&
-                    capabilities.IsSupported(Capability.Source_Application_Command) == CapabilityStatus.OK)
+                    capabilities.IsSupported(Capability.Source_Application_Command) == CommandStatus.OK)
                 {
                     dynamicSettingsBuilder.Append($" /CMD:\"{settings.Command}\"");
                 }
@@ -464,57 +463,57 @@ namespace NetworkAPI
                     settings.Type != SourceSettings.SourceType.Image &&
                     settings.Type != SourceSettings.SourceType.HTML)
                 {
-                    if (capabilities.IsSupported_SourceBrightness(settings.Type) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported_SourceBrightness(settings.Type) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /B:{settings.Brightness}");
                     }
 
-                    if (capabilities.IsSupported_SourceContrast(settings.Type) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported_SourceContrast(settings.Type) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /CO:{settings.Contrast}");
                     }
 
-                    if (capabilities.IsSupported_SourceHue(settings.Type) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported_SourceHue(settings.Type) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /H:{settings.Hue}");
                     }
 
-                    if (capabilities.IsSupported_SourceSaturation(settings.Type) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported_SourceSaturation(settings.Type) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /S:{settings.Saturation}");
                     }
                 }
 
-                if (capabilities.IsSupported_SourceRotation(settings.Type) == CapabilityStatus.OK)
+                if (capabilities.IsSupported_SourceRotation(settings.Type) == CommandStatus.OK)
                 {
                     dynamicSettingsBuilder.Append($" /R:{settings.Rotation}");
                 }
 
                 if (settings.Type == SourceSettings.SourceType.Input)
                 {
-                    if (capabilities.IsSupported(Capability.Source_Input_ColorDecimation) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_Input_ColorDecimation) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /CD:{(settings.ColorDecimation ? "On" : "Off")}");
                     }
 
                     if (settings.Filtering != 0 &&
-                        capabilities.IsSupported(Capability.Source_Input_Filtering) == CapabilityStatus.OK)
+                        capabilities.IsSupported(Capability.Source_Input_Filtering) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /F:{settings.Filtering}");
                     }
 
-                    if (capabilities.IsSupported(Capability.Source_Input_DetectionFilters) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_Input_DetectionFilters) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /DF:{GetDetectionFilterString(settings.DetectionFilter)}");
                     }
 
-                    if (capabilities.IsSupported(Capability.Source_Input_InactiveAction) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_Input_InactiveAction) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($"{settings.InactiveStream.GetCommand()}");
                     }
                 }
 
-                if (capabilities.IsSupported_SourceCropping(settings.Type) == CapabilityStatus.OK)
+                if (capabilities.IsSupported_SourceCropping(settings.Type) == CommandStatus.OK)
                 {
                     dynamicSettingsBuilder.Append($" /CR:{settings.CroppingRectangle.X},");
                     dynamicSettingsBuilder.Append($"{settings.CroppingRectangle.Y},");
@@ -530,8 +529,8 @@ namespace NetworkAPI
                 }
 
                 if (settings.Type == SourceSettings.SourceType.HTML && 
-                    capabilities.IsSupported(Capability.Source_HTML_RenderSize) == CapabilityStatus.OK && 
-                    capabilities.IsSupported(Capability.Source_HTML_RenderMode) == CapabilityStatus.OK)
+                    capabilities.IsSupported(Capability.Source_HTML_RenderSize) == CommandStatus.OK && 
+                    capabilities.IsSupported(Capability.Source_HTML_RenderMode) == CommandStatus.OK)
                 {
                     dynamicSettingsBuilder.Append($" /RS:{settings.Width.ToString()},{settings.Height.ToString()}");
                     dynamicSettingsBuilder.Append($" /TR:{settings.RenderingMode.ToString()}");
@@ -539,14 +538,14 @@ namespace NetworkAPI
 
                 if (settings.Type == SourceSettings.SourceType.VLC)
                 {
-                    if (capabilities.IsSupported(Capability.Source_VLC_AudioVolume) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_VLC_AudioVolume) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /V:{settings.AudioVolume}");
                     }
 
                     if (settings.State != SourceSettings.StreamState.Undefined &&
                         settings.State != SourceSettings.StreamState.Stopped &&
-                        capabilities.IsSupported(Capability.Source_VLC_State) == CapabilityStatus.OK)
+                        capabilities.IsSupported(Capability.Source_VLC_State) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /M:{settings.State.ToString()}");
                     }
@@ -555,12 +554,12 @@ namespace NetworkAPI
                 if (settings.Type == SourceSettings.SourceType.Input &&
                     settings.ConnectionType == SourceSettings.SourceConnectionType.VGA)
                 {
-                    if (capabilities.IsSupported(Capability.Source_Input_PhaseAdjustment) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_Input_PhaseAdjustment) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /PA:{settings.PhaseAdjustment.ToString()}");
                     }
 
-                    if (capabilities.IsSupported(Capability.Source_Input_CaptureOffsets) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_Input_CaptureOffsets) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /OFF:{settings.CaptureOffsets.X.ToString()},{settings.CaptureOffsets.Y.ToString()}");
                     }
@@ -570,22 +569,22 @@ namespace NetworkAPI
                 {
                     dynamicSettingsBuilder.Append($" /URL:{settings.URL.ToString()}");
 
-                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecovery) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecovery) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /AR:{(settings.AutoRecovery ? "Enabled" : "Disabled")}");
                     }
 
-                    if (capabilities.IsSupported(Capability.Source_IPSource_MultiCast) == CapabilityStatus.OK)
+                    if (capabilities.IsSupported(Capability.Source_IPSource_MultiCast) == CommandStatus.OK)
                     {
                         dynamicSettingsBuilder.Append($" /MC:{(settings.MultiCast ? "On" : "Off")}");
                     }
 
-                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecoveryAttempts) == CapabilityStatus.OK && (settings.RecoveryAttempts != 0))
+                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecoveryAttempts) == CommandStatus.OK && (settings.RecoveryAttempts != 0))
                     {
                         dynamicSettingsBuilder.Append($" /ARA:{(settings.RecoveryAttempts == -1 ? "Default" : settings.RecoveryAttempts.ToString())}");
                     }
 
-                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecoveryDelay) == CapabilityStatus.OK && (settings.AttemptDelay != 0))
+                    if (capabilities.IsSupported(Capability.Source_IPSource_AutoRecoveryDelay) == CommandStatus.OK && (settings.AttemptDelay != 0))
                     {
                         dynamicSettingsBuilder.Append($" /ARD:{(settings.AttemptDelay == -1 ? "Default" : settings.AttemptDelay.ToString())}");
                     }
@@ -733,10 +732,10 @@ namespace NetworkAPI
             {
                 settings = null;
 
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.GetEncoderSettings(Name, out settings);
@@ -749,10 +748,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus SetSettings(EncoderSettings settings)
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.SetEncoderSettings(Name, ref settings);
@@ -765,10 +764,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Rename(string newName)
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Encoder);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.RenameEncoder(Name, newName);
@@ -805,10 +804,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Rename(string newName)
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.RenameRtspServer(Name, newName);
@@ -822,10 +821,10 @@ namespace NetworkAPI
             public CommandStatus GetSettings(out RtspServerSettings settings)
             {
                 settings = null;
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.GetRtspServerSettings(Name, out settings);
@@ -838,10 +837,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus SetSettings(RtspServerSettings settings)
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.SetRtspServerSettings(Name, ref settings);
@@ -853,10 +852,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Start()
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.StartRtspServer(Name);
@@ -868,10 +867,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Stop()
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.RTSPServer);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.StopRtspServer(Name);
@@ -908,10 +907,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Rename(string newName)
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.RenameRecording(Name, newName);
@@ -926,10 +925,10 @@ namespace NetworkAPI
             {
                 settings = null;
 
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.GetRecordingSettings(Name, out settings);
@@ -942,10 +941,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus SetSettings(RecordingSettings settings)
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.SetRecordingSettings(Name, ref settings);
@@ -957,10 +956,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Start()
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.StartRecording(Name);
@@ -972,10 +971,10 @@ namespace NetworkAPI
             /// <returns>A <see cref="CommandStatus"/> object indicating the status</returns>
             public CommandStatus Stop()
             {
-                CapabilityStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
-                if (capabilityStatus != CapabilityStatus.OK)
+                CommandStatus capabilityStatus = this.appliance.capabilities.IsSupported(Capability.Recording);
+                if (capabilityStatus != CommandStatus.OK)
                 {
-                    return (CommandStatus)capabilityStatus;
+                    return capabilityStatus;
                 }
 
                 return appliance.StopRecording(Name);
