@@ -736,8 +736,8 @@ namespace NetworkAPI {
     }
 
     public bool GetSystemTime(out DateTime dateTime) {
-      string commandStatus = SendCommand("Status");
-      string timeString = GetField(commandStatus, "SystemTime");
+      string result = SendCommand("Status");
+      string timeString = GetField(result, "SystemTime");
       if (DateTime.TryParseExact(timeString, "dd/MM/yyyy HH:mm", System.Globalization.CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTime))
         return true;
       else

@@ -486,8 +486,8 @@ namespace NetworkAPI
             {
                 return result;
             }
-            string strncommand = "SetOutputLayout " + layoutSize.Width + "x" + layoutSize.Height;
-            result = ErrorFromResult(SendCommand(strncommand));
+            string command = "SetOutputLayout " + layoutSize.Width + "x" + layoutSize.Height;
+            result = ErrorFromResult(SendCommand(command));
             return (result);
         }
 
@@ -507,8 +507,8 @@ namespace NetworkAPI
                 return result;
             }
 
-            string strncommand = "SetOutputLayout " + layoutSize.Width + "x" + layoutSize.Height + " /HB:" + horizontalBezel + " /VB:" + verticalBezel;
-            result = ErrorFromResult(SendCommand(strncommand));
+            string command = "SetOutputLayout " + layoutSize.Width + "x" + layoutSize.Height + " /HB:" + horizontalBezel + " /VB:" + verticalBezel;
+            result = ErrorFromResult(SendCommand(command));
             return (result);
 
         }
@@ -589,8 +589,8 @@ namespace NetworkAPI
                 return result;
             }
 
-            string strncommand = "SetMode " + modeIndex.ToString();
-            result = ErrorFromResult(SendCommand(strncommand));
+            string command = "SetMode " + modeIndex.ToString();
+            result = ErrorFromResult(SendCommand(command));
             return (result);
         }
 
@@ -619,13 +619,13 @@ namespace NetworkAPI
                 return result;
             }
 
-            string strncommand = "SetMode " + modeIndex.ToString() + " /CD:" + colorDecimation.ToString();
+            string command = "SetMode " + modeIndex.ToString() + " /CD:" + colorDecimation.ToString();
             if (tenBitModeEnabled)
             {
-                strncommand = strncommand + " /10Bit";
+                command = command + " /10Bit";
             }
 
-            result = ErrorFromResult(SendCommand(strncommand));
+            result = ErrorFromResult(SendCommand(command));
             return (result);
         }
 
@@ -681,15 +681,14 @@ namespace NetworkAPI
                     {
                         try
                         {
-                            Int32 width = Convert.ToInt32(pos[0]);
-                            Int32 height = Convert.ToInt32(pos[1]);
-                            points.Add(new Point(width, height));
-                            posString = Appliance.GetField(dd, "TotalSize");
-                            string[] size = posString.Split(new char[] { 'x' });
-                            Int32 x = width + Convert.ToInt32(size[0]);
-                            Int32 y = height + Convert.ToInt32(size[1]);
-                            points.Add(new Point(width, height));
+                            Int32 x = Convert.ToInt32(pos[0]);
+                            Int32 y = Convert.ToInt32(pos[1]);
                             points.Add(new Point(x, y));
+                            string[] size = Appliance.GetField(dd, "TotalSize").Split(new char[] { 'x' });
+                            Int32 right = x + Convert.ToInt32(size[0]);
+                            Int32 bottom = y + Convert.ToInt32(size[1]);
+                            points.Add(new Point(x, y));
+                            points.Add(new Point(right, bottom));
                         }
                         catch
                         {
@@ -880,7 +879,7 @@ namespace NetworkAPI
 
         public CommandStatus CreateSource(string sourceName, SourceSettings.SourceType sourceType)
         {
-            string strncommand = "CreateSource \"" + sourceName + "\" ";
+            string command = "CreateSource \"" + sourceName + "\" ";
             CommandStatus result = CommandStatus.InvalidParameters;
 
             string strType = string.Empty;
@@ -913,7 +912,7 @@ namespace NetworkAPI
                 return (result);
             }
 
-            result = ErrorFromResult(SendCommand(strncommand + strType));
+            result = ErrorFromResult(SendCommand(command + strType));
             return (result);
         }
 
@@ -939,8 +938,8 @@ namespace NetworkAPI
             string[] sources;
             if (CommandStatus.OK == GetSources(out sources))
             {
-                CaseInsensitiveComparer any = new CaseInsensitiveComparer(System.Globalization.CultureInfo.CurrentCulture);
-                int result = System.Array.BinarySearch(sources, sourceName, any);
+                CaseInsensitiveComparer comparer = new CaseInsensitiveComparer(System.Globalization.CultureInfo.CurrentCulture);
+                int result = System.Array.BinarySearch(sources, sourceName, comparer);
                 if (result >= 0)
                 {
                     source = new Source(this, sourceName);

@@ -69,23 +69,23 @@ namespace NetworkAPI
                 if (obj == null)
                     return false;
 
-                DateTimeWindow tobj = obj as DateTimeWindow;
-                if (tobj == null)
+                DateTimeWindow other = obj as DateTimeWindow;
+                if (other == null)
                     return false;
                 else
                 {
-                    if (DateFormat.Equals(tobj.DateFormat) == false) return false;
-                    if (TimeFormat.Equals(tobj.TimeFormat) == false) return false;
-                    if (Alignment.Equals(tobj.Alignment) == false) return false;
+                    if (DateFormat.Equals(other.DateFormat) == false) return false;
+                    if (TimeFormat.Equals(other.TimeFormat) == false) return false;
+                    if (Alignment.Equals(other.Alignment) == false) return false;
                     long lcolor1 = Convert.ToInt32(TextColor, 16);
-                    long lcolor2 = Convert.ToInt32(tobj.TextColor, 16);
+                    long lcolor2 = Convert.ToInt32(other.TextColor, 16);
                     if (lcolor1 != lcolor2) return false;
-                    if (BackgroundMode.Equals(tobj.BackgroundMode) == false) return false;
+                    if (BackgroundMode.Equals(other.BackgroundMode) == false) return false;
                     lcolor1 = Convert.ToInt32(BackgroundColor, 16);
-                    lcolor2 = Convert.ToInt32(tobj.BackgroundColor, 16);
+                    lcolor2 = Convert.ToInt32(other.BackgroundColor, 16);
                     if (lcolor1 != lcolor2) return false;
-                    if (Font.Equals(tobj.Font) == false) return false;
-                    if (FontSize.Equals(tobj.FontSize) == false) return false;
+                    if (Font.Equals(other.Font) == false) return false;
+                    if (FontSize.Equals(other.FontSize) == false) return false;
                     return true;
                 }
             }
@@ -104,18 +104,18 @@ namespace NetworkAPI
 
             public override string ToString()
             {
-                StringBuilder errorString = new StringBuilder();
+                StringBuilder options = new StringBuilder();
                 if (!string.IsNullOrEmpty(DateFormat))
-                    errorString.Append(" /Date:\"" + DateFormat + "\"");
+                    options.Append(" /Date:\"" + DateFormat + "\"");
                 if (!string.IsNullOrEmpty(TimeFormat))
-                    errorString.Append(" /Time:\"" + TimeFormat + "\"");
-                errorString.Append(" /A:" + Alignment.ToString());
-                errorString.Append(" /C:" + TextColor);
-                errorString.Append(" /BM:" + BackgroundMode.ToString());
-                errorString.Append(" /BC:" + BackgroundColor);
-                errorString.Append(" /F:\"" + Font + "\"");
-                errorString.Append(" /FS:" + FontSize);
-                return errorString.ToString();
+                    options.Append(" /Time:\"" + TimeFormat + "\"");
+                options.Append(" /A:" + Alignment.ToString());
+                options.Append(" /C:" + TextColor);
+                options.Append(" /BM:" + BackgroundMode.ToString());
+                options.Append(" /BC:" + BackgroundColor);
+                options.Append(" /F:\"" + Font + "\"");
+                options.Append(" /FS:" + FontSize);
+                return options.ToString();
             }
 
             private void Initialize()

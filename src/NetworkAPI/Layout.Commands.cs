@@ -24,13 +24,13 @@ namespace NetworkAPI
             /// <param name="windowIndex">The returned index of the created window.</param>
             public CommandStatus AddWindow(Rectangle position, string source, out int windowIndex)
             {
-                string windowPositon = position.Left.ToString() + "," +
+                string windowPosition = position.Left.ToString() + "," +
                     position.Top.ToString() + "," +
                     position.Right.ToString() + "," +
                     position.Bottom.ToString();
 
                 string result = appliance.SendCommand("AddWindow" +
-                    " \"" + Name + "\" " + windowPositon + (String.IsNullOrEmpty(source) ? string.Empty : " \"" + source + "\""));
+                    " \"" + Name + "\" " + windowPosition + (String.IsNullOrEmpty(source) ? string.Empty : " \"" + source + "\""));
 
                 if (!Int32.TryParse(result, out windowIndex))
                 {

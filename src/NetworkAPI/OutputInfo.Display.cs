@@ -35,13 +35,13 @@ namespace NetworkAPI
                     {
                         string value = GetField(displayResult, "Position");
                         // Parse the output size line
-                        string[] sizeValues = value.Split(new char[] { ',' }, StringSplitOptions.None);
-                        if (sizeValues.Length == 2)
+                        string[] positionValues = value.Split(new char[] { ',' }, StringSplitOptions.None);
+                        if (positionValues.Length == 2)
                         {
                             try
                             {
-                                int x = Convert.ToInt32(sizeValues[0]);
-                                int y = Convert.ToInt32(sizeValues[1]);
+                                int x = Convert.ToInt32(positionValues[0]);
+                                int y = Convert.ToInt32(positionValues[1]);
 
                                 placementExtents.Add(new Point(x, y));
 
@@ -65,9 +65,8 @@ namespace NetworkAPI
                     }
 
                     // Calculate the display extremes
-                    Point midpoint = placementExtents[0];
-                    int minX = midpoint.X;
-                    int minY = midpoint.Y;
+                    int minX = placementExtents[0].X;
+                    int minY = placementExtents[0].Y;
                     int maxX = placementExtents[0].X;
                     int maxY = placementExtents[0].Y;
                     foreach (Point extent in placementExtents)

@@ -129,7 +129,7 @@ namespace NetworkAPI
                 }
                 public string GetCommand()
                 {
-                    string strCmd = string.Empty;
+                    string command = string.Empty;
 
                     if (Trigger != ActionTrigger.Undefined)
                     {
@@ -139,7 +139,7 @@ namespace NetworkAPI
                             {
                                 case ActionType.Default:
                                 case ActionType.None:
-                                    strCmd = new StringBuilder()
+                                    command = new StringBuilder()
                                                     .Append(" /IA:")
                                                     .Append(Type.ToString())
                                                     .Append(",")
@@ -147,7 +147,7 @@ namespace NetworkAPI
                                                     .ToString();
                                     break;
                                 case ActionType.DefaultImage:
-                                    strCmd = new StringBuilder()
+                                    command = new StringBuilder()
                                                     .Append(" /IA:")
                                                     .Append(Type.ToString()) 
                                                     .Append(",")
@@ -155,7 +155,7 @@ namespace NetworkAPI
                                                     .ToString();
                                     break;
                                 case ActionType.ColorFill:
-                                    strCmd = new StringBuilder()
+                                    command = new StringBuilder()
                                                     .Append(" /IA:")
                                                     .Append(Type.ToString())
                                                     .Append(",")
@@ -165,7 +165,7 @@ namespace NetworkAPI
                                                     .ToString();
                                     break;
                                 case ActionType.CustomImage:
-                                    strCmd = new StringBuilder()
+                                    command = new StringBuilder()
                                                     .Append(" /IA:")
                                                     .Append(Type.ToString())
                                                     .Append(",")
@@ -180,7 +180,7 @@ namespace NetworkAPI
                             }
                         }
                     }
-                    return strCmd;
+                    return command;
                 }
                 public bool Equals(InactiveStreamAction other)
                 {

@@ -19,7 +19,7 @@ namespace NetworkAPI
 		// events
 		private event SendEventHandler SendHandler;
 		private event ReceiveEventHandler ReceiveHandler;
-		private event EventHandler NewConnectionEstHandler;
+		private event EventHandler NewConnectionEstablishedHandler;
 		private event EventHandler NewConnectionFailedHandler;
 		private event EventHandler DisconnectedHandler;
 
@@ -112,29 +112,29 @@ namespace NetworkAPI
 
 		private static void ProcessConnectionInformation(System.IAsyncResult result)
 		{
-			TelnetClient con = result.AsyncState as TelnetClient;
+			TelnetClient client = result.AsyncState as TelnetClient;
 
-			if (con == null)
+			if (client == null)
 			{
 				return;
 			}
 
 			try
 			{
-				con.tcpSocket.EndConnect(result);
-				if (con.IsConnected)
+				client.tcpSocket.EndConnect(result);
+				if (client.IsConnected)
 				{
-					con.networkStream = con.tcpSocket.GetStream();
-					con.NewConnectionEstHandler?.Invoke(con, new System.EventArgs());
+					client.networkStream = client.tcpSocket.GetStream();
+					client.NewConnectionEstablishedHandler?.Invoke(client, new System.EventArgs());
 				}
 				else
 				{
-					con.NewConnectionFailedHandler?.Invoke(con, new System.EventArgs());
+					client.NewConnectionFailedHandler?.Invoke(client, new System.EventArgs());
 				}
 			}
 			catch
 			{
-				con.NewConnectionFailedHandler?.Invoke(con, new System.EventArgs());
+				client.NewConnectionFailedHandler?.Invoke(client, new System.EventArgs());
 			}
 		}
 
@@ -202,8 +202,8 @@ namespace NetworkAPI
 		}
 		public event System.EventHandler NewConnectionEstablished
 		{
-			add { NewConnectionEstHandler += value; }
-			remove { NewConnectionEstHandler -= value; }
+			add { NewConnectionEstablishedHandler += value; }
+			remove { NewConnectionEstablishedHandler -= value; }
 		}
 		public event System.EventHandler NewConnectionFailed
 		{

@@ -13,30 +13,30 @@ namespace NetworkAPI
                 if (obj == null)
                     return false;
 
-                TextOverlay tobj = obj as TextOverlay;
-                if (tobj == null)
+                TextOverlay other = obj as TextOverlay;
+                if (other == null)
                     return false;
                 else
                 {
-                    if (Message.Equals(tobj.Message) == false) return false;
-                    if (Alignment.Equals(tobj.Alignment) == false) return false;
+                    if (Message.Equals(other.Message) == false) return false;
+                    if (Alignment.Equals(other.Alignment) == false) return false;
                     long lcolor1 = Convert.ToInt32(TextColor, 16);
-                    long lcolor2 = Convert.ToInt32(tobj.TextColor, 16);
+                    long lcolor2 = Convert.ToInt32(other.TextColor, 16);
                     if (lcolor1 != lcolor2) return false;
-                    if (BackgroundMode.Equals(tobj.BackgroundMode) == false) return false;
+                    if (BackgroundMode.Equals(other.BackgroundMode) == false) return false;
                     lcolor1 = Convert.ToInt32(BackgroundColor, 16);
-                    lcolor2 = Convert.ToInt32(tobj.BackgroundColor, 16);
+                    lcolor2 = Convert.ToInt32(other.BackgroundColor, 16);
                     if (lcolor1 != lcolor2) return false;
-                    if (Font.Equals(tobj.Font) == false) return false;
-                    if (FontSize.Equals(tobj.FontSize) == false) return false;
-                    if (Proportional.Equals(tobj.Proportional) == false) return false;
-                    if (ScrollSpeed.Equals(tobj.ScrollSpeed) == false) return false;
-                    if (BlinkOn.Equals(tobj.BlinkOn) == false) return false;
-                    if (BlinkOff.Equals(tobj.BlinkOff) == false) return false;
-                    if (BlendingType.Equals(tobj.BlendingType) == false) return false;
-                    if (Alpha.Equals(tobj.Alpha) == false) return false;
+                    if (Font.Equals(other.Font) == false) return false;
+                    if (FontSize.Equals(other.FontSize) == false) return false;
+                    if (Proportional.Equals(other.Proportional) == false) return false;
+                    if (ScrollSpeed.Equals(other.ScrollSpeed) == false) return false;
+                    if (BlinkOn.Equals(other.BlinkOn) == false) return false;
+                    if (BlinkOff.Equals(other.BlinkOff) == false) return false;
+                    if (BlendingType.Equals(other.BlendingType) == false) return false;
+                    if (Alpha.Equals(other.Alpha) == false) return false;
                     lcolor1 = Convert.ToInt32(DestinationColorKey, 16);
-                    lcolor2 = Convert.ToInt32(tobj.DestinationColorKey, 16);
+                    lcolor2 = Convert.ToInt32(other.DestinationColorKey, 16);
                     if (lcolor1 != lcolor2) return false;
                     return true;
                 }
@@ -73,31 +73,31 @@ namespace NetworkAPI
             }
             public string ToString(Appliance appliance)
             {
-                StringBuilder errorString = new StringBuilder();
-                string strippedMessage = Message.Replace("\"", "\"\"");
-                errorString.Append(" \"" + strippedMessage + "\"");
-                errorString.Append(" /A:" + Alignment.ToString());
-                errorString.Append(" /C:" + TextColor);
-                errorString.Append(" /BM:" + BackgroundMode.ToString());
-                errorString.Append(" /BC:" + BackgroundColor);
-                errorString.Append(" /F:\"" + Font + "\"");
-                errorString.Append(" /FS:" + FontSize);
+                StringBuilder options = new StringBuilder();
+                string escapedMessage = Message.Replace("\"", "\"\"");
+                options.Append(" \"" + escapedMessage + "\"");
+                options.Append(" /A:" + Alignment.ToString());
+                options.Append(" /C:" + TextColor);
+                options.Append(" /BM:" + BackgroundMode.ToString());
+                options.Append(" /BC:" + BackgroundColor);
+                options.Append(" /F:\"" + Font + "\"");
+                options.Append(" /FS:" + FontSize);
                 NetworkAPICapabilities capabilities = appliance.capabilities;
                 if ((capabilities.IsSupported(Capability.Source_TextOverlay_ProportionalMode) == CommandStatus.OK) && (capabilities.IsSupported(Capability.Window_TextOverlay_ProportionalMode) == CommandStatus.OK))
-                    errorString.Append(" /P:" + (Proportional ? "Proportional" : "NonProportional"));
+                    options.Append(" /P:" + (Proportional ? "Proportional" : "NonProportional"));
                 if ((capabilities.IsSupported(Capability.Source_TextOverlay_ScrollSpeed) == CommandStatus.OK) && (capabilities.IsSupported(Capability.Window_TextOverlay_ScrollSpeed) == CommandStatus.OK))
-                    errorString.Append(" /S:" + ScrollSpeed.ToString());
+                    options.Append(" /S:" + ScrollSpeed.ToString());
                 if ((capabilities.IsSupported(Capability.Source_TextOverlay_Blink) == CommandStatus.OK) && (capabilities.IsSupported(Capability.Window_TextOverlay_Blink) == CommandStatus.OK))
                 {
-                    errorString.Append(" /BL:" + BlinkOn.ToString());
-                    errorString.Append("," + BlinkOff.ToString());
+                    options.Append(" /BL:" + BlinkOn.ToString());
+                    options.Append("," + BlinkOff.ToString());
                 }
                 if (BlendingType != BlendingType.DstColorKey)
                 {
                     if (capabilities.IsSupported(Capability.Source_TextOverlay_BlendingType) == CommandStatus.OK)
                     {
-                        errorString.Append(" /BT:" + BlendingType.ToString());
-                        errorString.Append(" /BA:" + Alpha.ToString());
+                        options.Append(" /BT:" + BlendingType.ToString());
+                        options.Append(" /BA:" + Alpha.ToString());
                     }
                 }
                 else
@@ -106,12 +106,12 @@ namespace NetworkAPI
 						(capabilities.IsSupported(Capability.Source_TextOverlay_DstColorKey) == CommandStatus.OK) &&
 						(capabilities.IsSupported(Capability.Window_TextOverlay_BlendingType_DstColorKey) == CommandStatus.OK))
                     {
-                        errorString.Append(" /BT:" + BlendingType.ToString());
-                        errorString.Append(" /BA:" + Alpha.ToString());
-                        errorString.Append(" /DCK:" + DestinationColorKey);
+                        options.Append(" /BT:" + BlendingType.ToString());
+                        options.Append(" /BA:" + Alpha.ToString());
+                        options.Append(" /DCK:" + DestinationColorKey);
                     }
                 }
-                return errorString.ToString();
+                return options.ToString();
             }
 
             private void Initialize()
