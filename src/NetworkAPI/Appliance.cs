@@ -227,18 +227,13 @@ namespace NetworkAPI
         {
             get
             {
-                bool isOpxBoard = false;
-
-                isOpxBoard = (this.capabilities.Supported &&
-                             this.capabilities.IsSupported(Capability.Source_Application) != CommandStatus.OK &&
-                             this.capabilities.IsSupported(Capability.Source_HTML) != CommandStatus.OK &&
-                             this.capabilities.IsSupported(Capability.Source_Image) != CommandStatus.OK &&
-                             this.capabilities.IsSupported(Capability.Source_Input) != CommandStatus.OK &&
-                             this.capabilities.IsSupported(Capability.Source_VLC) != CommandStatus.OK &&
-                             this.capabilities.IsSupported(Capability.Source_IPSource) == CommandStatus.OK);
-
-                return (isOpxBoard);
-
+                return (this.capabilities.Supported &&
+                       this.capabilities.IsSupported(Capability.Source_Application) != CommandStatus.OK &&
+                       this.capabilities.IsSupported(Capability.Source_HTML) != CommandStatus.OK &&
+                       this.capabilities.IsSupported(Capability.Source_Image) != CommandStatus.OK &&
+                       this.capabilities.IsSupported(Capability.Source_Input) != CommandStatus.OK &&
+                       this.capabilities.IsSupported(Capability.Source_VLC) != CommandStatus.OK &&
+                       this.capabilities.IsSupported(Capability.Source_IPSource) == CommandStatus.OK);
             }
         }
 
@@ -290,7 +285,6 @@ namespace NetworkAPI
 
         public static string GetField(string text, string field)
         {
-            string v;
             string[] lines = text.Split(new string[] { "\r\n", "\n\r" }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string line in lines)
             {
@@ -300,8 +294,7 @@ namespace NetworkAPI
                     string colType = line.Substring(0, i);
                     if (colType.StartsWith(field, StringComparison.OrdinalIgnoreCase))
                     {
-                        v = line.Substring(i + 1).Trim();
-                        return v;
+                        return line.Substring(i + 1).Trim();
                     }
                 }
             }
@@ -318,32 +311,27 @@ namespace NetworkAPI
 
         public static bool IsValidSourceName(string sourceName)
         {
-            bool ret = Appliance.IsValidName(sourceName);
-            return (ret);
+            return IsValidName(sourceName);
         }
 
         public static bool IsValidLayoutName(string layoutName)
         {
-            bool ret = Appliance.IsValidName(layoutName);
-            return (ret);
+            return IsValidName(layoutName);
         }
 
         public static bool IsValidRtspServerName(string rtspServerName)
         {
-            bool ret = Appliance.IsValidName(rtspServerName);
-            return (ret);
+            return IsValidName(rtspServerName);
         }
 
         public static bool IsValidEncoderName(string encoderName)
         {
-            bool ret = Appliance.IsValidName(encoderName);
-            return (ret);
+            return IsValidName(encoderName);
         }
 
         public static bool IsValidRecordingName(string recordingName)
         {
-            bool ret = Appliance.IsValidName(recordingName);
-            return (ret);
+            return IsValidName(recordingName);
         }
 
         public CommandStatus Connect()

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace NetworkAPI
@@ -40,17 +39,13 @@ namespace NetworkAPI
             /// <param name="windowString">Date/time window string</param>
             public static string[] SplitDateTimeWindowParameters(string windowString)
             {
-                List<string> array = new List<string>();
-
-                    array.AddRange(NetworkAPI.Appliance.SplitParameters(windowString));
-
-                return array.ToArray();
+                return SplitParameters(windowString);
             }
 
-            public static NetworkAPI.Appliance.DateTimeWindow FromString(string windowString)
+            public static DateTimeWindow FromString(string windowString)
             {
                 string[] parameters = SplitDateTimeWindowParameters(windowString);
-                DateTimeWindow window = new NetworkAPI.Appliance.DateTimeWindow()
+                DateTimeWindow window = new DateTimeWindow()
                 {
                     DateFormat = parameters[0],
                     TimeFormat = parameters[1],

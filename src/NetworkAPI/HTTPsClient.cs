@@ -10,7 +10,7 @@ namespace NetworkAPI
     /// </summary>
     public class HTTPsClient : IConnectionInterface
     {
-        NetAPIClientForServiceStack.NetAPIWebServiceClient httpsClientConnection;
+        NetAPIWebServiceClient httpsClientConnection;
         private bool connected;
         private string results;
         

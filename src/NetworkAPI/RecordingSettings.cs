@@ -98,17 +98,13 @@ namespace NetworkAPI
             /// <returns></returns>
             public bool Equals(RecordingSettings other)
             {
-                Boolean result;
-
-                result = (this.RecordingName == other.RecordingName) &&
+                return (this.RecordingName == other.RecordingName) &&
                        (this.FilePath == other.FilePath) &&
                        (this.FileName == other.FileName) &&
                        (this.FileSplitLengthTime == other.FileSplitLengthTime) &&
                        (this.Username == other.Username) &&
                        (this.Password == other.Password) &&
                        this.EncoderSettings.Equals(other.EncoderSettings);
-
-                return result;
             }
 
             public bool Equals(RecordingSettings other, bool withStateCompare = false)

@@ -212,8 +212,7 @@ namespace NetworkAPI
             /// <param name="list">The list to sort.</param>
             public static void SortList(ref List<TextOverlay> list)
             {
-                SortOnPosition positions = new SortOnPosition();
-                list.Sort(positions);
+                list.Sort(new SortOnPosition());
             }
 
             /// <summary>
