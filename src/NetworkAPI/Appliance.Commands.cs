@@ -149,14 +149,14 @@ namespace NetworkAPI {
               settings.EncoderSettings.H264Profile = EncoderSettings.ConvertLabelStringToH264Profile (fields [i, 1]);
               break;
             case "GOP": {
-                string[] GOP = fields [i, 1].Split (new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-                if (GOP.Length == 1 && GOP[0] == "Default") {
+                string[] gop = fields [i, 1].Split (new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                if (gop.Length == 1 && gop[0] == "Default") {
                   settings.EncoderSettings.IPeriod = "Default";
                   settings.EncoderSettings.PPeriod = "Default";
                   break;
                 }
-                settings.EncoderSettings.IPeriod = GOP[0];
-                settings.EncoderSettings.PPeriod = GOP[1];
+                settings.EncoderSettings.IPeriod = gop[0];
+                settings.EncoderSettings.PPeriod = gop[1];
                 break;
               }
             case "BitDepth":

@@ -10,7 +10,7 @@ namespace NetworkAPI
 {
     public partial class Appliance
     {
-        #region Includes
+        #region Constants
 
         private const int ConnectionTimeout = 30000;
 
