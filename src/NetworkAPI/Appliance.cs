@@ -402,6 +402,12 @@ namespace NetworkAPI
                         do
                         {
                              sb.Append(this.connectionClient.Receive());
+                             Thread.Sleep(100);
+                             time -= 100;
+                             if (time <= 0)
+                             {
+                                 return (CommandStatus.UnableToConnect);
+                             }
                         } while (!(sb.ToString().Trim().EndsWith(":")) && !(sb.ToString().Trim().EndsWith(">")));
                     }
 
@@ -431,9 +437,13 @@ namespace NetworkAPI
 
         public CommandStatus Disconnect()
         {
-            this.connectionClient.ReceiveEvent -= new ReceiveEventHandler(ReceiveEvent_ReFire);
-            this.connectionClient.SendEvent -= new SendEventHandler(SendEvent_ReFire);
-            this.connectionClient = null;
+            if (this.connectionClient != null)
+            {
+                this.connectionClient.ReceiveEvent -= new ReceiveEventHandler(ReceiveEvent_ReFire);
+                this.connectionClient.SendEvent -= new SendEventHandler(SendEvent_ReFire);
+                this.connectionClient.Disconnect();
+                this.connectionClient = null;
+            }
             if (this.EventDisconnected != null)
             {
                 this.EventDisconnected(this, EventArgs.Empty);

@@ -122,9 +122,9 @@ namespace NetworkAPI
 			try
 			{
 				client.tcpSocket.EndConnect(result);
+				client.networkStream = client.tcpSocket.GetStream();
 				if (client.IsConnected)
 				{
-					client.networkStream = client.tcpSocket.GetStream();
 					client.NewConnectionEstablishedHandler?.Invoke(client, new System.EventArgs());
 				}
 				else
@@ -143,7 +143,7 @@ namespace NetworkAPI
 		/// </summary>
 		public void Disconnect()
 		{
-			if (IsConnected)
+			if (tcpSocket != null)
 			{
 				if (networkStream != null)
 				{

@@ -4,7 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.NetworkInformation;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -104,6 +106,7 @@ namespace SELRAFENUtility.Tests
                 appliance.SendingCommandEnd += (s, e) => seen.Add("End");
                 appliance.Disconnected += (s, e) => seen.Add("Disconnected");
 
+                Assert.Equal(Appliance.CommandStatus.OK, appliance.Disconnect());
                 Assert.Equal(Appliance.CommandStatus.OK, appliance.Connect());
                 Assert.True(appliance.IsLocal);
                 seen.Clear();
@@ -111,6 +114,8 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal(new[] { "SR1A0001", "SR1A0002", "SR2B0107" }, devices);
                 Assert.Equal(Appliance.CommandStatus.OK, appliance.Disconnect());
                 Assert.False(appliance.IsConnected);
+                Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
+                    c => c.RemoteEndPoint.Port == standIn.Server.Port && c.State == TcpState.Established);
                 Assert.Equal(new[] { "Begin", "Send SELRAFENDevice", "Receive", "End", "Disconnected" }, seen.Distinct());
             }
         }
@@ -179,13 +184,33 @@ namespace SELRAFENUtility.Tests
             client.NewConnectionEstablished += (s, e) => established.Set();
             client.Disconnected += (s, e) => disconnected = true;
             client.Connect("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
-            using (listener.AcceptTcpClient())
+            EndPoint clientEnd;
+            using (TcpClient accepted = listener.AcceptTcpClient())
             {
                 Assert.True(established.Wait(5000));
+                clientEnd = accepted.Client.RemoteEndPoint;
             }
-            listener.Stop();
             Assert.Equal(string.Empty, client.Receive());
             Assert.True(disconnected);
+            client.Disconnect();
+            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(),
+                c => c.LocalEndPoint.Equals(clientEnd) && c.State == TcpState.CloseWait);
+
+            // A controller that hangs up once the password is sent.
+            Task.Run(() =>
+            {
+                using (TcpClient controller = listener.AcceptTcpClient())
+                {
+                    NetworkStream stream = controller.GetStream();
+                    stream.Write(Encoding.ASCII.GetBytes("Password:"), 0, 9);
+                    stream.Read(new byte[64], 0, 64);
+                }
+            });
+            var appliance = new Appliance("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+            Task<Appliance.CommandStatus> connect = Task.Run(() => appliance.Connect("secret"));
+            Assert.True(connect.Wait(40000), "Connect spun after the controller hung up");
+            Assert.Equal(Appliance.CommandStatus.UnableToConnect, connect.Result);
+            listener.Stop();
         }
     }
 }
