@@ -75,7 +75,7 @@ namespace SELRAFEN_Utility
 
 		public static Appliance.CommandStatus SetBoards(List<SELRAFENBoardInformation> boards)
 		{
-			Appliance.CommandStatus result = Appliance.CommandStatus.UnknownError;
+			Appliance.CommandStatus result = Appliance.CommandStatus.OK;
 
 			if (!appliance.IsStarted)
 			{

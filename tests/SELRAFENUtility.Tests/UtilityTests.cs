@@ -22,6 +22,7 @@ namespace SELRAFENUtility.Tests
                 Assert.Equal("127.0.0.1", boards[0].Host);
                 Assert.Equal("N/A", boards[2].Temperature);
                 Assert.True(boards[1].UseDHCP);
+                Assert.Equal(Appliance.CommandStatus.OK, ApplianceController.SetBoards(boards));
 
                 boards[1].UseDHCP = false;
                 boards[1].IPv4IPAddress = "172.20.0.9";
